@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+namespace QuadaLia.DirectX.DXGI
+{
+    /// <summary>
+    /// Wraps an IDXGIAdapter; the native pointer is held by the ComObject base and reinterpreted
+    /// here.
+    /// </summary>
+    public unsafe class Adapter : ComObject
+    {
+        private string m_description;
+        private List<Output> m_Outputs;
+
+        /// <summary>
+        /// Gets a pointer to the native COM interface.
+        /// </summary>
+        internal new IDXGIAdapter* Native
+        {
+            get
+            {
+                return (IDXGIAdapter*) base.Native;
+            }
+        }
+
+        /// <summary>
+        /// Returns the cached description string; it is not re-read from the native adapter on each
+        /// call.
+        /// </summary>
+        public string Description
+        {
+            get
+            {
+                return m_description;
+            }
+        }
+
+        /// <summary>
+        /// Throws if the output list was never assigned, since Count is read from a null list.
+        /// </summary>
+        public int OutputCount
+        {
+            get
+            {
+                return m_Outputs.Count;
+            }
+        }
+
+        public List<Output> Outputs
+        {
+            get
+            {
+                return m_Outputs;
+            }
+        }
+    }
+}
