@@ -68,6 +68,32 @@ namespace QuadaLia.DirectX
             m_native = native;
         }
 
+        /// <summary>
+        /// Releases the native reference once; later calls find the pointer cleared.
+        /// </summary>
+        protected void Release()
+        {
+            IUnknown* native = m_native;
+            m_native = null;
+
+            if (native != null)
+                native->Release();
+        }
+
+        /// <summary>
+        /// The finalizer path: releases the reference without letting an error escape.
+        /// </summary>
+        protected void UnsafeRelease()
+        {
+            try
+            {
+                Release();
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {

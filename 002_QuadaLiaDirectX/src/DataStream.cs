@@ -188,6 +188,92 @@ namespace QuadaLia.DirectX
         }
 
         /// <summary>
+        /// Writes count elements of data from offset on; a count of zero writes the rest of the
+        /// array.
+        /// </summary>
+        public void WriteRange<T>(T[] data, int offset, int count) where T : struct
+        {
+            if (data == null)
+                throw new ArgumentNullException("data");
+
+            if (offset < 0 || offset > data.Length)
+                throw new ArgumentOutOfRangeException("offset");
+
+            if (count == 0)
+                count = data.Length - offset;
+
+            if (count < 0 || offset + count > data.Length)
+                throw new ArgumentOutOfRangeException("count");
+
+            int elementSize = Marshal.SizeOf(typeof(T));
+            GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
+
+            try
+            {
+                WriteBytes((byte*) Marshal.UnsafeAddrOfPinnedArrayElement(data, offset), (long) count * elementSize);
+            }
+            finally
+            {
+                handle.Free();
+            }
+        }
+
+        /// <summary>
+        /// Reads up to count bytes from the current position; returns fewer at the end.
+        /// </summary>
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            CheckBuffer(buffer, offset, count);
+
+            if (!m_CanRead)
+                throw new NotSupportedException("The DataStream does not support reading.");
+
+            int read = (int) System.Math.Min(count, m_Size - m_Position);
+            Marshal.Copy(new IntPtr(m_Buffer + m_Position), buffer, offset, read);
+            m_Position += read;
+
+            return read;
+        }
+
+        /// <summary>
+        /// Writes count bytes at the current position; throws when they do not fit.
+        /// </summary>
+        public override void Write(byte[] buffer, int offset, int count)
+        {
+            CheckBuffer(buffer, offset, count);
+
+            fixed (byte* source = buffer)
+                WriteBytes(source + offset, count);
+        }
+
+        private void CheckBuffer(byte[] buffer, int offset, int count)
+        {
+            if (m_Buffer == null)
+                throw new ObjectDisposedException("DataStream");
+
+            if (buffer == null)
+                throw new ArgumentNullException("buffer");
+
+            if (offset < 0 || count < 0 || offset + count > buffer.Length)
+                throw new ArgumentOutOfRangeException("count");
+        }
+
+        private void WriteBytes(byte* source, long count)
+        {
+            if (m_Buffer == null)
+                throw new ObjectDisposedException("DataStream");
+
+            if (!m_CanWrite)
+                throw new NotSupportedException("The DataStream does not support writing.");
+
+            if (m_Position + count > m_Size)
+                throw new EndOfStreamException("The data does not fit into the DataStream.");
+
+            Buffer.MemoryCopy(source, m_Buffer + m_Position, m_Size - m_Position, count);
+            m_Position += count;
+        }
+
+        /// <summary>
         /// Throws because the stream has no backing store to flush.
         /// </summary>
         public override void Flush()

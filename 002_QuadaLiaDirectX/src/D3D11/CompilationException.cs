@@ -10,6 +10,12 @@ namespace QuadaLia.DirectX.D3D11
     {
         private string m_compilationErrors;
 
+        internal CompilationException(string message, string compilationErrors)
+            : base(message)
+        {
+            m_compilationErrors = compilationErrors;
+        }
+
         public string CompilationErrors
         {
             get

@@ -98,6 +98,22 @@ namespace QuadaLia.DirectX.D3D11
         }
 
         /// <summary>
+        /// Disposes the stream over the mapped memory; the memory itself belongs to the resource.
+        /// </summary>
+        private void DisposeManaged()
+        {
+            if (m_data != null)
+                m_data.Dispose();
+
+            DisposeUnmanaged();
+        }
+
+        private void DisposeUnmanaged()
+        {
+            m_data = null;
+        }
+
+        /// <summary>
         /// Disposal runs either the managed or the unmanaged cleanup path.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]

@@ -50,6 +50,26 @@ namespace QuadaLia.DirectX.D3D11
             }
         }
 
+        /// <summary>
+        /// Reads the native description into the cached fields.
+        /// </summary>
+        private void UpdateMembers()
+        {
+            D3D11_TEXTURE2D_DESC description;
+            Native->GetDesc(&description);
+
+            m_width = (int) description.Width;
+            m_height = (int) description.Height;
+            m_mipLevels = (int) description.MipLevels;
+            m_arraySize = (int) description.ArraySize;
+            m_format = description.Format;
+            m_sampleDescription = new SampleDescription((int) description.SampleCount, (int) description.SampleQuality);
+            m_usage = description.Usage;
+            m_bindFlags = (BindFlags) description.BindFlags;
+            m_cpuAccessFlags = (CpuAccessFlags) description.CPUAccessFlags;
+            m_miscFlags = (ResourceMiscFlags) description.MiscFlags;
+        }
+
         public int Width
         {
             get

@@ -46,6 +46,25 @@ namespace QuadaLia.DirectX.D3D11
             }
         }
 
+        /// <summary>
+        /// Reads the native description into the cached fields.
+        /// </summary>
+        private unsafe void UpdateMembers()
+        {
+            D3D11_TEXTURE3D_DESC description;
+            Native->GetDesc(&description);
+
+            m_width = (int) description.Width;
+            m_height = (int) description.Height;
+            m_depth = (int) description.Depth;
+            m_mipLevels = (int) description.MipLevels;
+            m_format = description.Format;
+            m_usage = description.Usage;
+            m_bindFlags = (BindFlags) description.BindFlags;
+            m_cpuAccessFlags = (CpuAccessFlags) description.CPUAccessFlags;
+            m_miscFlags = (ResourceMiscFlags) description.MiscFlags;
+        }
+
         internal unsafe ID3D11Texture3D* Native
         {
             // This cast is valid only because the constructor was given an ID3D11Texture3D.

@@ -50,6 +50,10 @@ namespace QuadaLia.DirectX.D3D11
             }
         }
 
+        protected View()
+        {
+        }
+
         protected View(Resource resource)
         {
             m_resource = resource;

@@ -15,5 +15,16 @@ namespace QuadaLia.DirectX.DXGI
                 return (IDXGIFactory1*) ((ComObject) this).Native;
             }
         }
+
+        /// <summary>
+        /// Creates a new DXGI 1.1 factory.
+        /// </summary>
+        public Factory1()
+            : base(Uninitialized.Value)
+        {
+            IDXGIFactory1* native = null;
+            Exception.Check(QuadaLia.DirectX.Native.CreateDXGIFactory1(&native), "CreateDXGIFactory1");
+            Initialize((IUnknown*) native);
+        }
     }
 }
