@@ -155,5 +155,28 @@ namespace App.Conversion
 
 		private XElement m_resultXml;
 		Dictionary<string, string> m_addedFiles = new Dictionary<string, string>();
+
+		/// <summary>
+		/// Adds each setting of the benchmark's Settings element as a user setting, once.
+		/// </summary>
+		private void InsertUserSettings()
+		{
+			XElement settings = m_resultXml.Element(XmlNames.Settings);
+			if (settings == null)
+			{
+				return;
+			}
+			foreach (XElement setting in settings.Elements(XmlNames.Setting))
+			{
+				string name = (string)setting.Element(Constants.Name);
+				string infoName = Resources.ApplicationInfoBuilder_UserSetting + name;
+				bool present = m_resultXml.Element(XmlNames.ApplicationInfos).Elements(XmlNames.ApplicationInfo)
+					.Any(info => (string)info.Element(XmlNames.ApplicationInfoName) == infoName);
+				if (name != null && !present)
+				{
+					AddUserSetting(name, (string)setting.Element(Constants.Value) ?? "");
+				}
+			}
+		}
 	}
 }

@@ -178,5 +178,61 @@ namespace App.Conversion
             // Entering WorkExtra sets WorkExtraEvent and resets IdleEvent.
             State = WorkloadState.WorkExtra;
         }
+
+        private void SingleInitThread(object state)
+        {
+            EndStep(RunContent(m_workloadContent.SingleInit), WorkloadResponseCode.SingleInitOK,
+                WorkloadResponseCode.SingleInitCancel, WorkloadResponseCode.SingleInitError);
+        }
+
+        private void InitThread(object state)
+        {
+            EndStep(RunContent(m_workloadContent.Init), WorkloadResponseCode.InitOK,
+                WorkloadResponseCode.InitCancel, WorkloadResponseCode.InitError);
+        }
+
+        private void WorkThread(object state)
+        {
+            EndStep(RunContent(m_workloadContent.Work), WorkloadResponseCode.WorkOK,
+                WorkloadResponseCode.WorkCancel, WorkloadResponseCode.WorkError);
+        }
+
+        private void DeinitThread(object state)
+        {
+            bool ok = false;
+            try
+            {
+                ok = m_workloadContent.Deinit();
+            }
+            catch (Exception)
+            {
+            }
+            m_lastError = ok ? WorkloadResponseCode.DeinitOK : WorkloadResponseCode.DeinitError;
+            State = WorkloadState.Idle;
+        }
+
+        /// <summary>
+        /// Runs one step of the content; an exception counts as an error.
+        /// </summary>
+        private static WorkloadContentResult RunContent(Func<WorkloadContentResult> step)
+        {
+            try
+            {
+                return step();
+            }
+            catch (Exception)
+            {
+                return WorkloadContentResult.Error;
+            }
+        }
+
+        /// <summary>
+        /// Records how the step ended, then returns to Idle, which reports it.
+        /// </summary>
+        private void EndStep(WorkloadContentResult result, WorkloadResponseCode ok, WorkloadResponseCode cancel, WorkloadResponseCode error)
+        {
+            m_lastError = result == WorkloadContentResult.OK ? ok : result == WorkloadContentResult.Cancel ? cancel : error;
+            State = WorkloadState.Idle;
+        }
     }
 }

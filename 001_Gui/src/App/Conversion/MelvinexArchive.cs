@@ -123,5 +123,49 @@ namespace App.Conversion
 		private uint m_fileCount;
 		private List<ArchiveFileInfo> m_fileInfos;
 		private byte m_magic = 0xDA;
+
+		private uint ReadUInt32()
+		{
+			byte[] data = new byte[4];
+			CheckedRead(data, 4);
+			return BitConverter.ToUInt32(data, 0);
+		}
+
+		private uint ReadFileCount()
+		{
+			return ReadUInt32();
+		}
+
+		/// <summary>
+		/// A name is stored as its byte length and its UTF-8 bytes, each XORed with m_magic.
+		/// </summary>
+		private string ReadString()
+		{
+			uint length = ReadUInt32();
+			byte[] data = new byte[length];
+			CheckedRead(data, (int)length);
+			for (int i = 0; i < data.Length; ++i)
+			{
+				data[i] ^= m_magic;
+			}
+			return System.Text.Encoding.UTF8.GetString(data);
+		}
+
+		/// <summary>
+		/// Reads exactly count bytes, or throws when the archive ends first.
+		/// </summary>
+		private void CheckedRead(byte[] data, int count)
+		{
+			int read = 0;
+			while (read < count)
+			{
+				int n = m_fileStream.Read(data, read, count - read);
+				if (n <= 0)
+				{
+					throw new EndOfStreamException();
+				}
+				read += n;
+			}
+		}
 	}
 }

@@ -44,5 +44,32 @@ namespace App.Conversion
                 requestStream.Close();
             } //End Using
         }
+
+        /// <summary>
+        /// Builds a multipart/form-data body: a byte array value becomes a file part named after
+        /// its key, any other value a text field.
+        /// </summary>
+        public static byte[] BuildFormData(Dictionary<string, object> postParameters, string boundary)
+        {
+            MemoryStream formData = new MemoryStream();
+            foreach (KeyValuePair<string, object> parameter in postParameters)
+            {
+                string header = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + parameter.Key + "\"";
+                byte[] file = parameter.Value as byte[];
+                if (file != null)
+                {
+                    header += "; filename=\"" + parameter.Key + "\"\r\nContent-Type: application/octet-stream";
+                }
+                byte[] headerBytes = m_Encoding.GetBytes(header + "\r\n\r\n");
+                formData.Write(headerBytes, 0, headerBytes.Length);
+
+                byte[] value = file ?? m_Encoding.GetBytes(parameter.Value == null ? "" : parameter.Value.ToString());
+                formData.Write(value, 0, value.Length);
+                formData.Write(m_Encoding.GetBytes("\r\n"), 0, 2);
+            }
+            byte[] footer = m_Encoding.GetBytes("--" + boundary + "--\r\n");
+            formData.Write(footer, 0, footer.Length);
+            return formData.ToArray();
+        }
     }
 }

@@ -338,5 +338,108 @@ namespace App.Conversion
                 this.m_command = command;
             }
         }
+
+        private System.Text.StringBuilder m_resultLines = new System.Text.StringBuilder();
+
+        /// <summary>
+        /// Starts the engine binary that the Bin setting names (under BinPath) with its standard
+        /// input and output redirected; the output is read as responses.
+        /// </summary>
+        private void Start()
+        {
+            if (m_processStarted)
+                return;
+
+            string binary = m_settingsParser.GetBinFilePath(Constants.Bin);
+            if (!System.IO.Path.HasExtension(binary))
+                binary += ".exe";
+
+            m_process.StartInfo.FileName = binary;
+            m_process.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(binary));
+            m_process.StartInfo.UseShellExecute = false;
+            m_process.StartInfo.RedirectStandardInput = true;
+            m_process.StartInfo.RedirectStandardOutput = true;
+            m_process.StartInfo.CreateNoWindow = true;
+            m_process.OutputDataReceived += ResponseReceived;
+            m_process.Start();
+            m_processStarted = true;
+            m_process.BeginOutputReadLine();
+        }
+
+        private void WriteCommand(string command)
+        {
+            lock (m_process)
+            {
+                if (!m_processStarted || m_process.HasExited)
+                    return;
+                m_process.StandardInput.WriteLine(command);
+                m_process.StandardInput.Flush();
+            }
+        }
+
+        /// <summary>
+        /// Reads one response line, "code text", into the state, the last error and the results.
+        /// </summary>
+        private void ResponseReceived(object sender, DataReceivedEventArgs args)
+        {
+            if (args.Data == null)
+            {
+                // The engine closed its output: it has exited.
+                SetLastError(WorkloadResponseCode.ProcessExited, "");
+                State = WorkloadState.Exit;
+                ResultEvent.Set();
+                return;
+            }
+
+            int space = args.Data.IndexOf(' ');
+            long code;
+            if (!long.TryParse(space < 0 ? args.Data : args.Data.Substring(0, space), out code))
+                return;
+            string text = space < 0 ? "" : args.Data.Substring(space + 1);
+
+            switch ((WorkloadResponseCode)code)
+            {
+                case WorkloadResponseCode.ResultBegin:
+                    m_resultLines.Length = 0;
+                    break;
+                case WorkloadResponseCode.ResultLine:
+                    m_resultLines.AppendLine(text);
+                    break;
+                case WorkloadResponseCode.ResultEnd:
+                    m_results = m_resultLines.ToString();
+                    ResultEvent.Set();
+                    break;
+                case WorkloadResponseCode.WorkExtra:
+                    State = WorkloadState.WorkExtra;
+                    break;
+                case WorkloadResponseCode.ExitOK:
+                    State = WorkloadState.Exit;
+                    break;
+                case WorkloadResponseCode.SettingsOK:
+                case WorkloadResponseCode.SettingsError:
+                case WorkloadResponseCode.SingleInitOK:
+                case WorkloadResponseCode.SingleInitCancel:
+                case WorkloadResponseCode.SingleInitError:
+                case WorkloadResponseCode.InitOK:
+                case WorkloadResponseCode.InitCancel:
+                case WorkloadResponseCode.InitError:
+                case WorkloadResponseCode.WorkOK:
+                case WorkloadResponseCode.WorkCancel:
+                case WorkloadResponseCode.WorkError:
+                case WorkloadResponseCode.DeinitOK:
+                case WorkloadResponseCode.DeinitError:
+                    // A step has ended: record how, then return to idle.
+                    SetLastError((WorkloadResponseCode)code, text);
+                    State = WorkloadState.Idle;
+                    break;
+            }
+        }
+
+        private void SetLastError(WorkloadResponseCode code, string message)
+        {
+            m_lastError = code;
+            m_lastErrorMessage = message;
+            m_errorEvent.Set();
+        }
     }
 }

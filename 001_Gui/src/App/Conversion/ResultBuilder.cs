@@ -140,5 +140,32 @@ namespace App.Conversion
                 }
             }
         }
+
+        private XElement CreateResultNode(string name, string status)
+        {
+            XElement resultNode = new XElement(StringTable.Э());
+            resultNode.Add(new XElement(StringTable.ReadTextAt474Len8(), name));
+            resultNode.Add(new XElement(StringTable.Τ(), status));
+            return resultNode;
+        }
+
+        private string FormatValue(double value)
+        {
+            return value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Appends the result to the document's result list, creating the list when missing.
+        /// </summary>
+        private void AppendResultNode(XElement resultNode)
+        {
+            XElement resultsNode = m_BenchmarkXml.Element(StringTable.Њ());
+            if (resultsNode == null)
+            {
+                resultsNode = new XElement(StringTable.Њ());
+                m_BenchmarkXml.Add(resultsNode);
+            }
+            resultsNode.Add(resultNode);
+        }
     }
 }

@@ -329,5 +329,22 @@ namespace App.Conversion
         }
 
         #endregion
+
+        /// <summary>
+        /// Makes a valid element name: drops spaces and other characters a name cannot hold, and
+        /// puts an underscore in front of a name that cannot start as it is.
+        /// </summary>
+        private static string FixName(string name)
+        {
+            System.Text.StringBuilder fixedName = new System.Text.StringBuilder();
+            foreach (char c in name)
+            {
+                if (System.Xml.XmlConvert.IsNCNameChar(c))
+                    fixedName.Append(c);
+            }
+            if (fixedName.Length == 0 || !System.Xml.XmlConvert.IsStartNCNameChar(fixedName[0]))
+                fixedName.Insert(0, '_');
+            return fixedName.ToString();
+        }
     }
 }

@@ -263,5 +263,136 @@ namespace App.Conversion
         private volatile bool m_dispatcherWaitingInit = false;
         private volatile bool m_initialized = false;
         private volatile bool m_collectingDone = false;
+
+        /// <summary>
+        /// The thread that owns the component: it publishes its dispatcher and runs it until
+        /// Deinit shuts it down.
+        /// </summary>
+        private void DispatcherThread()
+        {
+            m_dispatcher = Dispatcher.CurrentDispatcher;
+            m_dispatcherWaitingInit = true;
+            Dispatcher.Run();
+        }
+
+        /// <summary>
+        /// Creates the component on the dispatcher thread and takes its interfaces; the version,
+        /// multi-GPU and query interfaces are optional.
+        /// </summary>
+        private void InitProcess(bool tryElevate)
+        {
+            try
+            {
+                Type type = Type.GetTypeFromProgID(Constants.SystemInfoProgId, true);
+                m_interopObject = Activator.CreateInstance(type);
+                m_fmsi2 = (fmsi_interop.IMinotecSystemInfo2)m_interopObject;
+                m_fmsi_version = m_interopObject as fmsi_interop.IMinotecSystemInfoVersion;
+                m_fmsi_multigpu = m_interopObject as fmsi_interop.IMinotecSystemInfoMultiGPU;
+                m_fmsi_query = m_interopObject as fmsi_interop.IMinotecSystemInfoQuery;
+                m_initialized = true;
+            }
+            catch (Exception)
+            {
+                m_initialized = false;
+            }
+        }
+
+        private void CollectProcess()
+        {
+            try
+            {
+                m_fmsi2.collect("");
+                m_collectingDone = true;
+            }
+            finally
+            {
+                collecting = false;
+            }
+        }
+
+        private string GetXMLProcess()
+        {
+            string xml;
+            m_fmsi2.getXML(out xml);
+            return xml;
+        }
+
+        private string GetStyledXMLProcess(string style)
+        {
+            string xml;
+            m_fmsi2.getXMLStyled(out xml, style);
+            return xml;
+        }
+
+        private int GetMultiGPUCountProcess()
+        {
+            if (m_fmsi_multigpu == null)
+            {
+                return 1;
+            }
+            uint count;
+            m_fmsi_multigpu.getMultiGPUCount(out count);
+            return (int)count;
+        }
+
+        private string GetCPUNameProcess()
+        {
+            string name = null;
+            if (m_fmsi_query != null)
+            {
+                m_fmsi_query.getCPUName(out name);
+            }
+            return name;
+        }
+
+        private string GetGPUNameProcess()
+        {
+            string name = null;
+            if (m_fmsi_query != null)
+            {
+                m_fmsi_query.getGPUName(out name);
+            }
+            return name;
+        }
+
+        private string GetOperatingSystemProcess()
+        {
+            string os = null;
+            if (m_fmsi_query != null)
+            {
+                m_fmsi_query.getOS(out os);
+            }
+            return os;
+        }
+
+        private ulong GetMemoryProcess()
+        {
+            ulong memory = 0;
+            if (m_fmsi_query != null)
+            {
+                m_fmsi_query.getMemory(out memory);
+            }
+            return memory;
+        }
+
+        private string GetXMLVersionProcess()
+        {
+            string version = null;
+            if (m_fmsi_version != null)
+            {
+                m_fmsi_version.getXMLVersion(out version);
+            }
+            return version;
+        }
+
+        private string GetBinaryVersionProcess()
+        {
+            string version = null;
+            if (m_fmsi_version != null)
+            {
+                m_fmsi_version.getBinVersion(out version);
+            }
+            return version;
+        }
     }
 }

@@ -42,5 +42,10 @@ namespace App.Conversion
 
         public float X;
         public float Y;
+
+        public float length()
+        {
+            return (float) System.Math.Sqrt(X * X + Y * Y);
+        }
     }
 }

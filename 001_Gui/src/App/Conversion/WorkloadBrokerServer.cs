@@ -265,5 +265,25 @@ namespace App.Conversion
             // Recorded after forwarding, so it holds the last state reported.
             m_state = args.State;
         }
+
+        /// <summary>
+        /// Reads the next command line; null once the input is closed.
+        /// </summary>
+        private string ReadCommandLine()
+        {
+            return m_input.ReadLine();
+        }
+
+        /// <summary>
+        /// Writes a response as its numeric code and text on one line.
+        /// </summary>
+        private void WriteResponseLine(WorkloadResponseCode code, string text)
+        {
+            lock (m_output)
+            {
+                m_output.WriteLine(((long)code).ToString() + " " + text);
+                m_output.Flush();
+            }
+        }
     }
 }

@@ -104,5 +104,85 @@ namespace App.Conversion
             // A plain message: both quantity and unit are null.
             Log(null, null, time, message);
         }
+
+        // The results form one result node: the primary values, the secondary values (κ/α), the
+        // log (λ/ε) and the quantities, as ResultExporter and ResultBuilder read them.
+        private XElement Root
+        {
+            get
+            {
+                if (m_results == null)
+                    m_results = new XElement(StringTable.Э());
+                return m_results;
+            }
+        }
+
+        private XElement Child(string name)
+        {
+            XElement child = Root.Element(name);
+            if (child == null)
+            {
+                child = new XElement(name);
+                Root.Add(child);
+            }
+            return child;
+        }
+
+        private static XElement CreateEntry(string elementName, string quantityName, string quantity, string unitName, string unit, string value)
+        {
+            XElement entry = new XElement(elementName, value);
+            if (quantity != null)
+                entry.Add(new XAttribute(quantityName, quantity));
+            if (unit != null)
+                entry.Add(new XAttribute(unitName, unit));
+            return entry;
+        }
+
+        private XElement CreateQuantity(string shortName, string description)
+        {
+            return CreateEntry("Quantity", StringTable.θ(), shortName, StringTable.η(), null, description);
+        }
+
+        private void AddQuantityElement(XElement quantity)
+        {
+            Child("Quantities").Add(quantity);
+        }
+
+        private XElement CreateLogEntry(long time, string quantity, string unit, string value)
+        {
+            XElement entry = CreateEntry(StringTable.ε(), StringTable.θ(), quantity, StringTable.η(), unit, value);
+            entry.Add(new XAttribute("Time", time));
+            return entry;
+        }
+
+        private XElement CreateLogEntry(string quantity, string unit, string value)
+        {
+            return CreateEntry(StringTable.δ(), StringTable.γ(), quantity, StringTable.β(), unit, value);
+        }
+
+        private void AddLogEntry(XElement entry)
+        {
+            Child(StringTable.λ()).Add(entry);
+        }
+
+        private string GetInvariantString(double value)
+        {
+            return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private void AddPrimaryResultElement(XElement primary)
+        {
+            Root.Add(primary);
+        }
+
+        private XElement CreateItem(string quantity, string unit, string value)
+        {
+            return CreateEntry(StringTable.α(), StringTable.γ(), quantity, StringTable.β(), unit, value);
+        }
+
+        private void AddSecondaryResultsValue(XElement item)
+        {
+            Child(StringTable.κ()).Add(item);
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace Minotec.BenchmarkUtility
 	/// <summary>
 	/// Helper class for building the common application Info.
 	/// </summary>
-	internal interface IApplicationInfoBuilder
+	public interface IApplicationInfoBuilder
 	{
 		/// <summary>
 		/// Define the benchmark xml that will contain all the added information.

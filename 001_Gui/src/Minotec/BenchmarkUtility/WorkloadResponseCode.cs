@@ -48,6 +48,7 @@ namespace Minotec.BenchmarkUtility
 		/// </summary>
 		SettingsOK = 900,
 		SettingsError = 901,
+		SettingsCancel = 902,
 
 		ExitOK = 1000,
 	}
