@@ -51,7 +51,6 @@ namespace QuadaLia.DirectX
     internal struct ID3D10Blob { internal IUnknown Unknown; }
     internal struct IDXGISwapChain { internal IUnknown Unknown; }
     internal struct IDXGIFactory { internal IUnknown Unknown; }
-    internal struct IDXGIAdapter { internal IUnknown Unknown; }
 
     internal struct D3D11_RENDER_TARGET_BLEND_DESC
     {
@@ -187,6 +186,21 @@ namespace QuadaLia.DirectX
         }
     }
 
+    internal unsafe struct IDXGIAdapter
+    {
+        internal IUnknown Unknown;
+
+        public int EnumOutputs(uint index, IDXGIOutput** output)
+        {
+            if (output == null)
+                return Native.E_INVALIDARG;
+            if (index > 0)
+                return Native.DXGI_ERROR_NOT_FOUND;
+            *output = Native.New<IDXGIOutput>();
+            return 0;
+        }
+    }
+
     internal unsafe struct IDXGIAdapter1
     {
         internal IUnknown Unknown;
@@ -200,16 +214,6 @@ namespace QuadaLia.DirectX
             desc->DedicatedVideoMemory = new UIntPtr(256u << 20);
             desc->SharedSystemMemory = new UIntPtr(1024u << 20);
             desc->AdapterLuid = 0x1234;
-            return 0;
-        }
-
-        public int EnumOutputs(uint index, IDXGIOutput** output)
-        {
-            if (output == null)
-                return Native.E_INVALIDARG;
-            if (index > 0)
-                return Native.DXGI_ERROR_NOT_FOUND;
-            *output = Native.New<IDXGIOutput>();
             return 0;
         }
     }

@@ -23,6 +23,22 @@ namespace QuadaLia.DirectX.D3D11
         }
 
         /// <summary>
+        /// Creates a device on the adapter at the highest feature level it supports.
+        /// </summary>
+        public Device(DXGI.Adapter adapter, DeviceCreationFlags flags)
+        {
+            ID3D11Device* device = null;
+            ID3D11DeviceContext* context = null;
+            FeatureLevel featureLevel;
+            Exception.Check(QuadaLia.DirectX.Native.D3D11CreateDevice(adapter.Native, DriverType.Unknown, System.IntPtr.Zero, (uint) flags,
+                null, 0, 7, &device, &featureLevel, &context), "D3D11CreateDevice");
+
+            Initialize((IUnknown*) device);
+            m_featureLevel = featureLevel;
+            m_immediateContext = new DeviceContext(context);
+        }
+
+        /// <summary>
         /// The context may be null, so it is disposed only when it is set.
         /// </summary>
         private void DisposeContext()

@@ -23,6 +23,28 @@ namespace QuadaLia.DirectX.DXGI
         }
 
         /// <summary>
+        /// Takes the adapter's reference and the outputs attached to it.
+        /// </summary>
+        internal Adapter(IDXGIAdapter* native)
+            : base((IUnknown*) native)
+        {
+            m_Outputs = new List<Output>();
+            IDXGIOutput* output = null;
+            for (uint i = 0; native->EnumOutputs(i, &output) >= 0; ++i)
+                m_Outputs.Add(new Output(output));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_Outputs != null)
+            {
+                foreach (Output output in m_Outputs)
+                    output.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Returns the cached description string; it is not re-read from the native adapter on each
         /// call.
         /// </summary>

@@ -39,6 +39,24 @@ namespace QuadaLia.DirectX.DXGI
             }
         }
 
+        internal Adapter1(IDXGIAdapter1* native)
+            : base((IDXGIAdapter*) native)
+        {
+            DXGI_ADAPTER_DESC1 description;
+            Exception.Check(native->GetDesc1(&description), "IDXGIAdapter1::GetDesc1");
+
+            m_description = new string(description.Description);
+            m_vendorId = description.VendorId;
+            m_deviceId = description.DeviceId;
+            m_subSysId = description.SubSysId;
+            m_revision = description.Revision;
+            m_dedicatedVideoMemory = (uint) description.DedicatedVideoMemory;
+            m_dedicatedSystemMemory = (uint) description.DedicatedSystemMemory;
+            m_sharedSystemMemory = (uint) description.SharedSystemMemory;
+            m_adapterLuid = description.AdapterLuid;
+            m_flags = description.Flags;
+        }
+
         public string Description
         {
             get

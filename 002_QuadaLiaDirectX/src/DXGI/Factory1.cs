@@ -26,5 +26,27 @@ namespace QuadaLia.DirectX.DXGI
             Exception.Check(QuadaLia.DirectX.Native.CreateDXGIFactory1(&native), "CreateDXGIFactory1");
             Initialize((IUnknown*) native);
         }
+
+        /// <summary>
+        /// Counts the adapters by enumerating until DXGI reports that none is left.
+        /// </summary>
+        public int GetAdapterCount1()
+        {
+            int count = 0;
+            IDXGIAdapter1* adapter = null;
+            while (Native->EnumAdapters1((uint) count, &adapter) >= 0)
+            {
+                ((IUnknown*) adapter)->Release();
+                ++count;
+            }
+            return count;
+        }
+
+        public Adapter1 GetAdapter1(int index)
+        {
+            IDXGIAdapter1* adapter = null;
+            Exception.Check(Native->EnumAdapters1((uint) index, &adapter), "IDXGIFactory1::EnumAdapters1");
+            return new Adapter1(adapter);
+        }
     }
 }

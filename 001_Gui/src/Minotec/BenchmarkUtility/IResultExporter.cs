@@ -24,6 +24,8 @@ namespace Minotec.BenchmarkUtility
         /// </summary>
         ScoresPrimaryResults = 3,
         ScoresPrimarySecondaryResults = 7,
+        // The scores, the primary results and the system they were measured on.
+        ScreenshotInformationAndPerformanceTest = 19,
         /// <summary>
         /// All is 63, the sum 1+2+4+8+16+32. A new flag of 64 would fall outside All unless All is
         /// raised too.

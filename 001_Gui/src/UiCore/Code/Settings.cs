@@ -217,6 +217,7 @@ namespace UiCore.Code
         public bool             DisableCPUPhysics;
 
         public int              GpuCount;
+        public long             DxgiAdapterLuid;
 
         #endregion
     }
