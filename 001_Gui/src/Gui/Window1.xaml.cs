@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using App.Conversion;
 using Minotec.BenchmarkUtility;
 using UiCore.Code;
+using Gui.Code;
 
 namespace Gui
 {
@@ -225,17 +226,17 @@ namespace Gui
             {
                 StartAppIfNeeded();
 
-                PresetLevel tests;
+                PresetType tests;
                 // Edition 0 always runs the Performance preset, whatever the preset radio buttons
                 // say.
                 if (Gui.Properties.Settings.Default.Edition == 0)
-                    tests = PresetLevel.Performance;
+                    tests = PresetType.Performance;
                 else if (EntryPresetRadio.IsChecked == true)
-                    tests = PresetLevel.Entry;
+                    tests = PresetType.Entry;
                 else if (PerformancePresetRadio.IsChecked == true)
-                    tests = PresetLevel.Performance;
+                    tests = PresetType.Performance;
                 else
-                    tests = PresetLevel.Extreme;
+                    tests = PresetType.Extreme;
 
                 if (StartPresetRadio.IsChecked == true)
                 {
@@ -243,12 +244,12 @@ namespace Gui
                     // cancel or error.
                     RunDemo(tests);
                     if (!demoAppError && !demoAppCanceled)
-                        RunTest(RunMode.Benchmark, tests);
+                        RunTest(LaunchType.Benchmark, tests);
                 }
                 else
                 {
                     if (BenchmarkRadio.IsChecked == true)
-                        RunTest(RunMode.Benchmark, tests);
+                        RunTest(LaunchType.Benchmark, tests);
                     else if (AdvancedPresetRadio.IsChecked == true)
                         RunDemo(tests);
                 }
@@ -280,15 +281,15 @@ namespace Gui
 
                 // The level comes from the current settings, not from the radio buttons. It stays
                 // Custom unless every value matches one preset exactly.
-                PresetLevel tests = PresetLevel.Custom;
+                PresetType tests = PresetType.Custom;
                 if (IsEntry())
-                    tests = PresetLevel.Entry;
+                    tests = PresetType.Entry;
                 else if (IsPerformance())
-                    tests = PresetLevel.Performance;
+                    tests = PresetType.Performance;
                 else if (IsExtreme())
-                    tests = PresetLevel.Extreme;
+                    tests = PresetType.Extreme;
 
-                RunTest(RunMode.Advanced, tests);
+                RunTest(LaunchType.Advanced, tests);
             }
             catch (System.Exception ex)
             {
@@ -297,20 +298,20 @@ namespace Gui
             ShowWaitControl(false);
         }
 
-        void RunDemo(PresetLevel tests)
+        void RunDemo(PresetType tests)
         {
-            string demoXml = CreateTestXml(RunMode.Demo, tests);
+            string demoXml = CreateTestXml(LaunchType.Demo, tests);
             DoRunTest(demoXml);
         }
 
-        void RunTest(RunMode test, PresetLevel tests)
+        void RunTest(LaunchType test, PresetType tests)
         {
             Preset preset;
             switch (tests)
             {
-            case PresetLevel.Entry: preset = new Preset(Preset.Enum.Entry); break;
-            case PresetLevel.Performance: preset = new Preset(Preset.Enum.Performance); break;
-            case PresetLevel.Extreme: preset = new Preset(Preset.Enum.Extreme); break;
+            case PresetType.Entry: preset = new Preset(Preset.Enum.Entry); break;
+            case PresetType.Performance: preset = new Preset(Preset.Enum.Performance); break;
+            case PresetType.Extreme: preset = new Preset(Preset.Enum.Extreme); break;
             default: preset = new Preset(Preset.Enum.Custom); break;
             }
 
@@ -359,7 +360,7 @@ namespace Gui
             }
         }
 
-        string CreateTestXml(RunMode testType, PresetLevel tests)
+        string CreateTestXml(LaunchType testType, PresetType tests)
         {
             bool testsSelected;
             return CreateTestXml(testType, tests, out testsSelected);
@@ -369,9 +370,9 @@ namespace Gui
         /// testsSelected reports whether the settings select any test at all. RunTest uses it to
         /// skip a run with nothing to do.
         /// </summary>
-        string CreateTestXml(RunMode testType, PresetLevel tests, out bool testsSelected)
+        string CreateTestXml(LaunchType testType, PresetType tests, out bool testsSelected)
         {
-            SettingsConverter converter = new SettingsConverter();
+            UiCoreConverter converter = new UiCoreConverter();
             UiCore.Code.Settings settings = converter.ConvertSettings(Gui.Properties.Settings.Default, testType, tests, this, systemInfo);
             TestSelection testSelection = converter.ConvertTestSelection(Gui.Properties.Settings.Default, testType);
             testsSelected = testSelection.IsSomeSelected();
@@ -822,7 +823,7 @@ namespace Gui
             try
             {
                 StartAppIfNeeded();
-                string xml = CreateTestXml(RunMode.ImageQuality, PresetLevel.Custom);
+                string xml = CreateTestXml(LaunchType.ImageQuality, PresetType.Custom);
                 DoRunTest(xml);
             }
             catch (System.Exception ex)
@@ -1159,7 +1160,7 @@ namespace Gui
 
         private void UpdateSettingLabels()
         {
-            SettingsConverter converter = new SettingsConverter();
+            UiCoreConverter converter = new UiCoreConverter();
             Gui.Properties.Settings settings = Gui.Properties.Settings.Default;
 
             // Slider ValueChanged fires while bindings are applied in InitializeComponent, before
@@ -1336,7 +1337,7 @@ namespace Gui
             settings.EnableDebugLog = false;
             settings.GpuCount = 0;
             settings.ShowResultsAsXML = false;
-            settings.ImmediateContext = false;
+            settings.UseOnlyImmediateContext = false;
             settings.UseRefrast = false;
             // Applies the Performance preset values. The handler does not use its sender or event
             // arguments.

@@ -36,7 +36,7 @@ namespace Gui.Code
                 case 3: coreSettings.Edition = "developer"; break;
             }
 
-            coreSettings.DxgiAdapterLuid = window.SelectedGraphicsDeviceLuid();
+            coreSettings.DxgiAdapterLuid = UiCore.Code.GraphicsDeviceCaps.Instance.AdapterLuid;
             coreSettings.DebugD3D = settings.DebugD3D;
             coreSettings.UseOnlyImmediateContext = settings.UseOnlyImmediateContext;
             coreSettings.EnableDebugLog = settings.EnableDebugLog;
@@ -55,11 +55,11 @@ namespace Gui.Code
                 coreSettings.GpuCount = settings.GpuCount;
                         
             // Launch type specific settings
-            if (launchType == LaunchType.Standard || launchType == LaunchType.Benchmark || launchType == LaunchType.Demo)
+            if (launchType == LaunchType.Full || launchType == LaunchType.Benchmark || launchType == LaunchType.Demo)
             {
-                // Any preset other than Quality or Performance gets Extreme.
-                if (presetType == PresetType.Quality)
-                    coreSettings.forcePreset(new UiCore.Code.Preset(UiCore.Code.Preset.Enum.Quality));
+                // Any preset other than Entry or Performance gets Extreme.
+                if (presetType == PresetType.Entry)
+                    coreSettings.forcePreset(new UiCore.Code.Preset(UiCore.Code.Preset.Enum.Entry));
                 else if (presetType == PresetType.Performance)
                     coreSettings.forcePreset(new UiCore.Code.Preset(UiCore.Code.Preset.Enum.Performance));
                 else
@@ -77,14 +77,14 @@ namespace Gui.Code
 
                 // Image quality mode specific settings
                 coreSettings.EnableFrameOutput = true;
-                coreSettings.FrameOutputFileName = window.OutputFile.Text;
+                coreSettings.FrameOutputFileName = window.OutputPathTextBox.Text;
                 // IsChecked is a nullable bool, and Value throws if the check box is in its
                 // indeterminate state.
-                if (window.SingleFrameMode.IsChecked.Value == true)
+                if (window.RenderScaleRadio.IsChecked.Value == true)
                 {
                     // Empty or non-numeric text throws a FormatException and out-of-range text an
                     // OverflowException; nothing in this method catches either.
-                    coreSettings.FrameOutputSequenceBegin = int.Parse(window.FrameNumber.Text, intStyles, numberFormat);
+                    coreSettings.FrameOutputSequenceBegin = int.Parse(window.FirstValueTextBox.Text, intStyles, numberFormat);
                     // A single frame is a range whose end equals its begin.
                     coreSettings.FrameOutputSequenceEnd = coreSettings.FrameOutputSequenceBegin;
                 }
@@ -92,13 +92,13 @@ namespace Gui.Code
                 {
                     // Both ends are parsed before the end is raised, so begin 100 and end 50 end
                     // up as the one-frame range 100 to 100.
-                    coreSettings.FrameOutputSequenceBegin = int.Parse(window.FrameSequenceBegin.Text, intStyles, numberFormat);
-                    coreSettings.FrameOutputSequenceEnd = int.Parse(window.FrameSequenceEnd.Text, intStyles, numberFormat);
+                    coreSettings.FrameOutputSequenceBegin = int.Parse(window.SecondValueTextBox.Text, intStyles, numberFormat);
+                    coreSettings.FrameOutputSequenceEnd = int.Parse(window.ThirdValueTextBox.Text, intStyles, numberFormat);
                     // Ensure the end isn't smaller than begin
                     coreSettings.FrameOutputSequenceEnd = Math.Max(coreSettings.FrameOutputSequenceEnd,
                                                                    coreSettings.FrameOutputSequenceBegin);
                 }
-                coreSettings.FixedFps = double.Parse(window.FixedFps.Text, doubleStyles, numberFormat);
+                coreSettings.FixedFps = double.Parse(window.RenderScaleTextBox.Text, doubleStyles, numberFormat);
                 coreSettings.UseRefrast = settings.UseRefrast;
             }
 
@@ -162,7 +162,7 @@ namespace Gui.Code
 
             // Each launch type sets all seven flags, so the result never depends on the defaults
             // of a new TestSelection.
-            if (launchType == LaunchType.Standard)
+            if (launchType == LaunchType.Full)
             {
                 // Run everything
                 selection.GameTest1 = true;
@@ -243,7 +243,7 @@ namespace Gui.Code
             // (e.g. changing this setting in basic mode settings
             // while there are more resolutions available in the
             // other device)
-            UiCore.Code.GraphicsDeviceCaps caps = window.SelectedGraphicsDeviceCaps();
+            UiCore.Code.GraphicsDeviceCaps caps = UiCore.Code.GraphicsDeviceCaps.Instance;
             // Clamps a stale index to the last resolution the selected device offers; with 5
             // resolutions, index 7 becomes 4. Only the upper end is clamped.
             selectedResolutionIndex = Math.Min(selectedResolutionIndex, caps.Resolutions.Count - 1);
@@ -252,7 +252,7 @@ namespace Gui.Code
 
         private UiCore.Code.DxFeatureLevel MakeDxFeatureLevel(Window1 window)
         {
-            return window.SelectedGraphicsDeviceCaps().DxFeatureLevel;
+            return UiCore.Code.GraphicsDeviceCaps.Instance.DxFeatureLevel;
         }
 
         private int Exp2(int power)
