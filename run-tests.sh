@@ -9,4 +9,4 @@ if ! command -v mono >/dev/null; then
 fi
 dotnet build Benchmark.slnx -c Debug -nologo -v quiet
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
-mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow "$@"
+mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow -noappdomain "$@"

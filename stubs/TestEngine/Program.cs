@@ -65,7 +65,7 @@ namespace TestEngine
 
         public WorkloadContentResult Work()
         {
-            m_cancel = false;
+            // A cancel that arrives before the work starts still cancels it.
             if (Fails("Work"))
                 return WorkloadContentResult.Error;
 
