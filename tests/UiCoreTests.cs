@@ -69,31 +69,13 @@ namespace Tests
             Assert.Empty(results.QueryWorkloadResults(Id.GameTest2, Id.GameTest2));
         }
 
-        private class NoSystemInfo : ISystemInfo
-        {
-            public void Init() { }
-            public void Init(bool tryElevate) { }
-            public void Deinit() { }
-            public void Collect() { }
-            public bool Collecting { get { return false; } }
-            public string GetXML() { return "<SystemInfo/>"; }
-            public string GetStyledXML(string style) { return ""; }
-            public int GetMultiGPUCount() { return 1; }
-            public string GetCPUName() { return ""; }
-            public string GetGPUName() { return ""; }
-            public string GetOperatingSystem() { return ""; }
-            public ulong GetMemory() { return 0; }
-            public string GetXMLVersion() { return ""; }
-            public string GetBinaryVersion() { return ""; }
-        }
-
         [Fact]
         public void ResultManagerBuildsSavesLoadsAndClearsResults()
         {
             ResultManager manager = new ResultManager("1.0", "2.0");
             XmlDocument result = new XmlDocument();
             result.LoadXml("<Benchmark><Tests/></Benchmark>");
-            manager.BuildResult(result, new NoSystemInfo());
+            manager.BuildResult(result, new UtilityTests.FixedSystemInfo());
             Assert.True(manager.HasResult);
             Assert.Equal("<SystemInfo/>", manager.SystemInfo);
             Assert.Equal("", manager.OffLineTime);

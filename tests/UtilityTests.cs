@@ -189,7 +189,7 @@ namespace Tests
             Assert.Equal(new[] { "", "mine", "" }, tagged.Element(StringTable.Њ()).Elements().Select(e => (string)e.Element(StringTable.ў()) ?? "").ToArray());
         }
 
-        private class FixedSystemInfo : ISystemInfo
+        internal class FixedSystemInfo : ISystemInfo
         {
             public void Init() { }
             public void Init(bool tryElevate) { }

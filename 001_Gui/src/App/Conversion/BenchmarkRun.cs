@@ -424,7 +424,7 @@ namespace App.Conversion
             RunCommand(set, setIndex, repeat, set.m_PostWorkCommandBinary, set.m_PostWorkCommandArguments, set.m_PostWorkCommandTimeout);
 
             set.m_Node.SetElementValue(StringTable.Τ(), StatusCodeNames[set.m_Status]);
-            WriteTimes(set.m_Node, set.m_TimeInitBegin, set.m_TimeInitEnd, set.m_TimeWorkBegin, set.m_TimeWorkEnd,
+            WriteTimes(set.m_Node, SetTimeNames, set.m_TimeInitBegin, set.m_TimeInitEnd, set.m_TimeWorkBegin, set.m_TimeWorkEnd,
                 set.m_TimeDeinitBegin, set.m_TimeDeinitEnd);
             Raise(BenchmarkRunEventArgs.Type.EndSet, set, setIndex, repeat, null, null);
 
@@ -496,7 +496,7 @@ namespace App.Conversion
 
             result.SetAttributeValue(StringTable.ReadTextAt3096Len12(), repeat);
             result.SetElementValue(StringTable.Τ(), StatusCodeNames[entry.m_Status]);
-            WriteTimes(result, entry.m_TimeSingleInitBegin, entry.m_TimeSingleInitEnd, entry.m_TimeInitBegin, entry.m_TimeInitEnd,
+            WriteTimes(result, WorkloadTimeNames, entry.m_TimeSingleInitBegin, entry.m_TimeSingleInitEnd, entry.m_TimeInitBegin, entry.m_TimeInitEnd,
                 entry.m_TimeWorkBegin, entry.m_TimeWorkExtra, entry.m_TimeWorkEnd);
 
             XElement resultsNode = entry.m_Node.Element(StringTable.Њ());
@@ -508,17 +508,16 @@ namespace App.Conversion
             resultsNode.Add(result);
         }
 
-        private static readonly string[] TimeNames =
-            { "SingleInitBegin", "SingleInitEnd", "InitBegin", "InitEnd", "WorkBegin", "WorkExtra", "WorkEnd", "DeinitBegin", "DeinitEnd" };
+        private static readonly string[] SetTimeNames =
+            { "InitBegin", "InitEnd", "WorkBegin", "WorkEnd", "DeinitBegin", "DeinitEnd" };
+        private static readonly string[] WorkloadTimeNames =
+            { "SingleInitBegin", "SingleInitEnd", "InitBegin", "InitEnd", "WorkBegin", "WorkExtra", "WorkEnd" };
 
         /// <summary>
-        /// Writes the phase times as attributes; a set has no single-init or work-extra times.
+        /// Writes the phase times that were reached as attributes under the given names.
         /// </summary>
-        private static void WriteTimes(XElement node, params DateTime?[] times)
+        private static void WriteTimes(XElement node, string[] names, params DateTime?[] times)
         {
-            string[] names = times.Length == 6
-                ? new[] { "InitBegin", "InitEnd", "WorkBegin", "WorkEnd", "DeinitBegin", "DeinitEnd" }
-                : TimeNames;
             for (int i = 0; i < times.Length; ++i)
             {
                 if (times[i] != null)
