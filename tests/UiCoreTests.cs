@@ -145,6 +145,8 @@ namespace Tests
             }
             Assert.False(features.ValidateKeyOnline("AAAA-BBBB", "1.0", "2.0", "en-US", out failCode, out failReason));
             Assert.Equal("service_unreachable", failCode);
+            Assert.False(features.ValidateKeyOnline("", "1.0", "2.0", "en-US", out failCode, out failReason));
+            Assert.Equal("", failCode);
             Assert.False(features.ValidateKeyOffline("AAAA-BBBB"));
             Assert.Equal("Basic", features.GetFeatureValue("Edition"));
             Assert.Null(features.GetFeatureValue("Unknown"));

@@ -45,11 +45,18 @@ namespace UiCore.Code
 
         /// <summary>
         /// Asks the licence service about the key. On a refusal, an error or an answer that is not
-        /// a licence, failCode and failReason say why and the features stay as they were.
+        /// a licence, failCode and failReason say why and the features stay as they were; an
+        /// empty key leaves them empty.
         /// </summary>
         public bool ValidateKeyOnline(string key, string assemblyVersion, string binaryVersion, string locale,
             out string failCode, out string failReason)
         {
+            // Without a key there is nothing to refuse: the edition is Basic.
+            failCode = "";
+            failReason = "";
+            if (string.IsNullOrEmpty(key))
+                return false;
+
             string answer;
             try
             {
