@@ -34,7 +34,7 @@ namespace Tests
                 m_partial.Append(value);
         }
 
-        public void Close(bool closed) { m_lines.CompleteAdding(); }
+        public void CloseInput() { m_lines.CompleteAdding(); }
 
         public string Next()
         {
@@ -83,7 +83,6 @@ namespace Tests
         public void Finish() { }
         public bool Deinit() { return DeinitOk; }
         public void Cancel() { Results["Work"] = WorkloadContentResult.Cancel; WorkGate.Set(); }
-        public string Results2() { return ""; }
         string IWorkloadContent.Results() { return "<r>\r\n<v>1</v>\r\n</r>"; }
         public void Cleanup() { CleanedUp = true; }
     }
@@ -183,7 +182,7 @@ namespace Tests
             input.WriteLine(Constants.Deinit);
             Assert.Equal("400 DEINIT BEGIN", output.Next());
             Assert.Equal("402 DEINIT ERROR", output.Next());
-            input.Close(true);
+            input.CloseInput();
             Assert.True(server.Join(5000));
             Assert.True(content.CleanedUp);
         }

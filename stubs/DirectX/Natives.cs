@@ -157,7 +157,8 @@ namespace QuadaLia.DirectX
                 return Native.E_INVALIDARG;
 
             List<DXGI_MODE_DESC> list = new List<DXGI_MODE_DESC>();
-            foreach (int[] size in Native.DisplaySizes)
+            bool supported = format == Format.R8G8B8A8_UNorm || format == Format.B8G8R8A8_UNorm;
+            foreach (int[] size in supported ? Native.DisplaySizes : new int[0][])
             {
                 foreach (uint hertz in new uint[] { 60, 75 })
                 {
@@ -167,8 +168,7 @@ namespace QuadaLia.DirectX
                     mode.RefreshNumerator = hertz;
                     mode.RefreshDenominator = 1;
                     mode.Format = format;
-                    if (format == Format.R8G8B8A8_UNorm || format == Format.B8G8R8A8_UNorm)
-                        list.Add(mode);
+                    list.Add(mode);
                 }
             }
 
