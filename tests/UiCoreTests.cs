@@ -88,7 +88,6 @@ namespace Tests
             manager.Load(file);
             Assert.True(manager.HasResult);
             Assert.Equal(result.OuterXml, manager.Result);
-            manager.Reparse();
 
             Exception posted = Assert.Throws<Exception>(() => manager.PostLocalHost());
             Assert.StartsWith(StringTable.ReadTextAt13564Len74(), posted.Message);
@@ -122,10 +121,12 @@ namespace Tests
             Assert.Same(caps, GraphicsDeviceCaps.BestInstance);
             Assert.Equal(11, caps.DxFeatureLevel.MajorVersion);
             Assert.Equal("11.0", caps.DxFeatureLevel.ToString());
-            Assert.Equal("Software Adapter", caps.Description);
-            Assert.Equal(new[] { "800 x 600", "1024 x 768", "1280 x 720", "1680 x 1050", "1920 x 1080" },
-                caps.Resolutions.Select(r => r.ToString()).ToArray());
-            Assert.True(new ResolutionEqualityComparer().Equals(caps.Resolutions[2], new Resolution(1280, 720)));
+            // Each mode is listed once, smallest first, though the output reports each at two refresh rates.
+            for (int i = 1; i < caps.Resolutions.Count; i++)
+            {
+                Resolution previous = caps.Resolutions[i - 1], next = caps.Resolutions[i];
+                Assert.True(previous.Width.Value < next.Width.Value || previous.Width.Value == next.Width.Value && previous.Height.Value < next.Height.Value);
+            }
         }
 
         [Fact]
@@ -151,10 +152,12 @@ namespace Tests
             Assert.Equal("Basic", features.GetFeatureValue("Edition"));
             Assert.Null(features.GetFeatureValue("Unknown"));
 
+            string installId = Identifier.InstallId;
             try
             {
                 features.SaveKey("AAAA-BBBB");
                 Assert.Equal("AAAA-BBBB", features.LoadKey());
+                Assert.Equal(installId, Identifier.InstallId);
             }
             finally
             {

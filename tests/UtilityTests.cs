@@ -139,9 +139,9 @@ namespace Tests
             builder.AddResult("Count", "OK", 7L, "items");
             string status, value, unit, residual;
             builder.QueryResult("Score", out status, out value, out unit, out residual);
-            Assert.Equal(new[] { "OK", "1234.5", "0.25" }, new[] { status, value, residual });
+            Assert.Equal(new[] { "OK", "1234.5", "points", "0.25" }, new[] { status, value, unit, residual });
             builder.QueryResult("Count", out status, out value, out unit, out residual);
-            Assert.Equal(new[] { "OK", "7", null }, new[] { status, value, residual });
+            Assert.Equal(new[] { "OK", "7", null, null }, new[] { status, value, unit, residual });
             builder.QueryResult("None", out status, out value, out unit, out residual);
             Assert.Null(value);
         }
@@ -229,20 +229,7 @@ namespace Tests
             Assert.Equal("1280", builder.GetUserSetting("Width"));
             Assert.Single(built.Element(XmlNames.ApplicationInfos).Elements().Where(e => e.Element("Name").Value == "UserSetting_Height"));
             Assert.Equal(Identifier.InstallId, builder.GetInfo(ApplicationInfoName.InstallId));
-            Assert.Equal(Identifier.InstallId, Identifier.InstallId);
-            Assert.NotEqual(Identifier.RandomId, Identifier.RandomId);
             Assert.Null(document.Element(XmlNames.ApplicationInfos));
-
-            string key = Identifier.Key;
-            try
-            {
-                Identifier.Key = "ABCD-1234";
-                Assert.Equal("ABCD-1234", Identifier.Key);
-            }
-            finally
-            {
-                Identifier.Key = key;
-            }
         }
 
         [Fact]

@@ -243,7 +243,7 @@ namespace QuadaLia.DirectX
 
         internal static readonly int[][] DisplaySizes =
         {
-            new[] { 800, 600 }, new[] { 1024, 768 }, new[] { 1280, 720 }, new[] { 1680, 1050 }, new[] { 1920, 1080 }
+            new[] { 800, 600 }, new[] { 1024, 600 }, new[] { 1024, 768 }, new[] { 1280, 720 }, new[] { 1680, 1050 }, new[] { 1920, 1080 }
         };
 
         /// <summary>

@@ -9,7 +9,6 @@
 // default 0) and FailStep (SingleInit, Init, Work or Deinit: that step reports an error).
 using System;
 using System.Diagnostics;
-using System.Threading;
 using Minotec.BenchmarkUtility;
 
 namespace TestEngine
@@ -26,6 +25,8 @@ namespace TestEngine
     {
         private ISettingsParser m_settings;
         private IWorkloadResultBuilder m_results = BenchmarkUtilityFactory.CreateWorkloadResultBuilder();
+        // Cleared by SingleInit and Init, not by Work: a cancel that arrives before the work
+        // starts still cancels it.
         private volatile bool m_cancel;
         private int[] m_frameBuffer;
 
@@ -65,15 +66,12 @@ namespace TestEngine
 
         public WorkloadContentResult Work()
         {
-            // A cancel that arrives before the work starts still cancels it.
             if (Fails("Work"))
                 return WorkloadContentResult.Error;
 
             long frames = m_settings.GetLongValue("FrameCount", 30);
-            ITimer timer = BenchmarkUtilityFactory.CreateTimer();
             m_results.Clear();
             m_results.AddQuantity("FrameTime", "Time to draw one frame");
-            timer.Start();
             Stopwatch frameClock = Stopwatch.StartNew();
             for (long frame = 0; frame < frames; ++frame)
             {
@@ -83,7 +81,6 @@ namespace TestEngine
                 DrawFrame(frame);
                 m_results.Log("FrameTime", "ms", frameClock.ElapsedMilliseconds, (frameClock.ElapsedTicks - begin) * 1000.0 / Stopwatch.Frequency);
             }
-            timer.Stop();
 
             double seconds = Math.Max(frameClock.ElapsedTicks, 1) / (double)Stopwatch.Frequency;
             m_results.AddPrimaryResult("FramesPerSecond", "fps", frames / seconds);
@@ -108,7 +105,6 @@ namespace TestEngine
         {
             for (int i = 0; i < m_frameBuffer.Length; ++i)
                 m_frameBuffer[i] = (int)((i * 2654435761L + frame * 40503L) >> 8) | unchecked((int)0xFF000000);
-            Thread.Sleep(1);
         }
 
         public void Finish()

@@ -129,9 +129,9 @@ namespace App.Conversion
                     {
                         value = result.Element(StringTable.ReadTextAt514Len10()).Value;
                     }
-                    if (result.Attribute(StringTable.γ()) != null)
+                    if (result.Element(StringTable.ReadTextAt514Len10()) != null && result.Element(StringTable.ReadTextAt514Len10()).Attribute(StringTable.γ()) != null)
                     {
-                        unit = result.Attribute(StringTable.γ()).Value;
+                        unit = result.Element(StringTable.ReadTextAt514Len10()).Attribute(StringTable.γ()).Value;
                     }
                     if (result.Element(StringTable.Ю()) != null)
                     {

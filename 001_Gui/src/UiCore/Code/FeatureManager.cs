@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Net;
-using Minotec.BenchmarkUtility;
 
 namespace UiCore.Code
 {
@@ -16,6 +17,7 @@ namespace UiCore.Code
     {
         public const string EditionFeature = "Edition";
         public const string BasicEdition = "Basic";
+        private const string KeyFileName = "keys.dmk";
 
         private Dictionary<string, string> m_features = new Dictionary<string, string>();
         private string m_installationId = "";
@@ -26,16 +28,25 @@ namespace UiCore.Code
         }
 
         /// <summary>
-        /// The saved key, or an empty string when none is saved.
+        /// The saved key, or an empty string when none is saved. The key has a file of its own in
+        /// the user's isolated storage, apart from the install id.
         /// </summary>
         public string LoadKey()
         {
-            return Identifier.Key;
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            {
+                if (!store.FileExists(KeyFileName))
+                    return "";
+                using (StreamReader reader = new StreamReader(new IsolatedStorageFileStream(KeyFileName, FileMode.Open, store)))
+                    return reader.ReadToEnd();
+            }
         }
 
         public void SaveKey(string key)
         {
-            Identifier.Key = key ?? "";
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            using (StreamWriter writer = new StreamWriter(new IsolatedStorageFileStream(KeyFileName, FileMode.Create, store)))
+                writer.Write(key);
         }
 
         public void SetInstallationId(string installationId)
