@@ -130,18 +130,18 @@ namespace Tests
         }
 
         [Fact]
-        public void LicenceStaysBasicWhenTheServiceRefuses()
+        public void LicenseStaysBasicWhenTheServiceRefuses()
         {
             FeatureManager features = new FeatureManager();
             string saved = features.LoadKey();
             string failCode, failReason;
             using (ResultService.ResultService service = new ResultService.ResultService(0))
             {
-                UiCore.Properties.Settings.Default.LicenceServiceUrl = service.BaseUrl + "licence";
+                UiCore.Properties.Settings.Default.LicenseServiceUrl = service.BaseUrl + "license";
                 features.SetInstallationId("install");
                 Assert.False(features.ValidateKeyOnline("AAAA-BBBB", "1.0", "2.0", "en-US", out failCode, out failReason));
                 Assert.Equal("invalid_upgrade_key", failCode);
-                Assert.Equal(ResultService.ResultService.LicenceRefusal, failReason);
+                Assert.Equal(ResultService.ResultService.LicenseRefusal, failReason);
                 Assert.Equal("Basic", features.GetFeatureValue("Edition"));
             }
             Assert.False(features.ValidateKeyOnline("AAAA-BBBB", "1.0", "2.0", "en-US", out failCode, out failReason));

@@ -223,6 +223,9 @@ namespace QuadaLia.DirectX
         /// </summary>
         public override int Read(byte[] buffer, int offset, int count)
         {
+            if (m_Buffer == null)
+                throw new ObjectDisposedException("DataStream");
+
             CheckBuffer(buffer, offset, count);
 
             if (!m_CanRead)
@@ -248,9 +251,6 @@ namespace QuadaLia.DirectX
 
         private void CheckBuffer(byte[] buffer, int offset, int count)
         {
-            if (m_Buffer == null)
-                throw new ObjectDisposedException("DataStream");
-
             if (buffer == null)
                 throw new ArgumentNullException("buffer");
 

@@ -127,8 +127,7 @@ namespace QuadaLia.DirectX
 
     internal unsafe struct DXGI_OUTPUT_DESC
     {
-        internal fixed char DeviceName[32];
-        internal int Left, Top, Right, Bottom;
+        internal int Left, Top;
         internal int AttachedToDesktop;
         internal int Rotation;
         internal IntPtr Monitor;
@@ -141,9 +140,6 @@ namespace QuadaLia.DirectX
         public int GetDesc(DXGI_OUTPUT_DESC* desc)
         {
             *desc = default(DXGI_OUTPUT_DESC);
-            Native.CopyString(@"\\.\DISPLAY1", desc->DeviceName, 32);
-            desc->Right = 1920;
-            desc->Bottom = 1080;
             desc->AttachedToDesktop = 1;
             return 0;
         }
@@ -274,23 +270,13 @@ namespace QuadaLia.DirectX
         }
 
         /// <summary>
-        /// Creates a device on the software adapter with the first requested level it supports
-        /// (11_0 and below), or 11_0 when no levels are given.
+        /// Creates a device on the software adapter at feature level 11_0.
         /// </summary>
         internal static int D3D11CreateDevice(IDXGIAdapter* adapter, DriverType driverType, IntPtr software, uint flags,
             FeatureLevel* featureLevels, uint featureLevelCount, uint sdkVersion, ID3D11Device** device,
             FeatureLevel* featureLevel, ID3D11DeviceContext** immediateContext)
         {
             FeatureLevel level = FeatureLevel._11_0;
-            if (featureLevels != null && featureLevelCount > 0)
-            {
-                level = 0;
-                for (uint i = 0; i < featureLevelCount && level == 0; i++)
-                    if (featureLevels[i] <= FeatureLevel._11_0)
-                        level = featureLevels[i];
-                if (level == 0)
-                    return E_INVALIDARG;
-            }
 
             if (featureLevel != null)
                 *featureLevel = level;
@@ -307,7 +293,7 @@ namespace QuadaLia.DirectX
 
     public partial class Exception
     {
-        private static readonly Dictionary<int, IntPtr> s_descriptions = new Dictionary<int, IntPtr>();
+        private static readonly Dictionary<int, IntPtr> m_descriptions = new Dictionary<int, IntPtr>();
 
         /// <summary>
         /// The description of an HRESULT as a string that stays valid for the process.
@@ -330,11 +316,11 @@ namespace QuadaLia.DirectX
                 default: text = "Unknown error."; break;
             }
 
-            lock (s_descriptions)
+            lock (m_descriptions)
             {
                 IntPtr description;
-                if (!s_descriptions.TryGetValue(result, out description))
-                    s_descriptions[result] = description = Marshal.StringToHGlobalUni(text);
+                if (!m_descriptions.TryGetValue(result, out description))
+                    m_descriptions[result] = description = Marshal.StringToHGlobalUni(text);
                 return (char*) description;
             }
         }

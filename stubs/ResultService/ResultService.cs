@@ -1,7 +1,7 @@
-// Stand-in for the online result service and the licence service. A small HTTP listener on
+// Stand-in for the online result service and the license service. A small HTTP listener on
 // 127.0.0.1: a POST to /result stores the posted package (its multipart form fields) and answers
 // with the address it made for it, /result/<n>, where a GET returns the stored result; any
-// request to /licence is refused, always. Run it with a port argument, or start it in-process.
+// request to /license is refused, always. Run it with a port argument, or start it in-process.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,7 @@ namespace ResultService
 {
     public class ResultService : IDisposable
     {
-        public const string LicenceRefusal = "REFUSED";
+        public const string LicenseRefusal = "REFUSED";
 
         private readonly HttpListener m_listener = new HttpListener();
         private readonly List<Dictionary<string, string>> m_packages = new List<Dictionary<string, string>>();
@@ -60,9 +60,9 @@ namespace ResultService
                 string answer;
                 int status = 200;
                 string path = context.Request.Url.AbsolutePath.TrimEnd('/');
-                if (path.StartsWith("/licence"))
+                if (path.StartsWith("/license"))
                 {
-                    answer = LicenceRefusal;
+                    answer = LicenseRefusal;
                 }
                 else if (path == "/result" && context.Request.HttpMethod == "POST")
                 {

@@ -56,9 +56,6 @@ namespace QuadaLia.DirectX.DXGI
             }
         }
 
-        /// <summary>
-        /// Throws if the output list was never assigned, since Count is read from a null list.
-        /// </summary>
         public int OutputCount
         {
             get

@@ -29,10 +29,5 @@ namespace QuadaLia.Math
                 return m_denominator;
             }
         }
-
-        public override string ToString()
-        {
-            return m_numerator + "/" + m_denominator;
-        }
     }
 }

@@ -261,9 +261,8 @@ namespace App.Conversion
                         workload.m_Node = workloadNode;
                         workload.m_XName = workloadNode.Element(StringTable.ReadTextAt474Len8());
                         workload.m_Name = (string)workload.m_XName ?? "";
-                        workload.m_Settings = new XElement(XmlNames.Settings,
-                            Settings(workloadNode.Element(XmlNames.Settings)), Settings(set.m_Settings), Settings(globalSettings));
-                        SettingsParser parser = CreateParser(workload.m_Settings);
+                        SettingsParser parser = CreateParser(workloadNode.Element(XmlNames.Settings), set.m_Settings, globalSettings);
+                        workload.m_Settings = parser.Settings;
                         workload.m_Enabled = parser.GetBoolValue(Constants.Enabled, true);
                         workload.m_StayAlive = parser.GetBoolValue(Constants.StayAlive, false);
                         workload.m_StayAliveTag = parser.GetValue(Constants.StayAliveTag, workload.m_Name);

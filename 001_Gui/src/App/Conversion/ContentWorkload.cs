@@ -181,49 +181,26 @@ namespace App.Conversion
 
         private void SingleInitThread(object state)
         {
-            EndStep(RunContent(m_workloadContent.SingleInit), WorkloadResponseCode.SingleInitOK,
+            EndStep(m_workloadContent.SingleInit(), WorkloadResponseCode.SingleInitOK,
                 WorkloadResponseCode.SingleInitCancel, WorkloadResponseCode.SingleInitError);
         }
 
         private void InitThread(object state)
         {
-            EndStep(RunContent(m_workloadContent.Init), WorkloadResponseCode.InitOK,
+            EndStep(m_workloadContent.Init(), WorkloadResponseCode.InitOK,
                 WorkloadResponseCode.InitCancel, WorkloadResponseCode.InitError);
         }
 
         private void WorkThread(object state)
         {
-            EndStep(RunContent(m_workloadContent.Work), WorkloadResponseCode.WorkOK,
+            EndStep(m_workloadContent.Work(), WorkloadResponseCode.WorkOK,
                 WorkloadResponseCode.WorkCancel, WorkloadResponseCode.WorkError);
         }
 
         private void DeinitThread(object state)
         {
-            bool ok = false;
-            try
-            {
-                ok = m_workloadContent.Deinit();
-            }
-            catch (Exception)
-            {
-            }
-            m_lastError = ok ? WorkloadResponseCode.DeinitOK : WorkloadResponseCode.DeinitError;
+            m_lastError = m_workloadContent.Deinit() ? WorkloadResponseCode.DeinitOK : WorkloadResponseCode.DeinitError;
             State = WorkloadState.Idle;
-        }
-
-        /// <summary>
-        /// Runs one step of the content; an exception counts as an error.
-        /// </summary>
-        private static WorkloadContentResult RunContent(Func<WorkloadContentResult> step)
-        {
-            try
-            {
-                return step();
-            }
-            catch (Exception)
-            {
-                return WorkloadContentResult.Error;
-            }
         }
 
         /// <summary>

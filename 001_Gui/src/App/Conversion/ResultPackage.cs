@@ -87,15 +87,11 @@ namespace App.Conversion
         public void Load(string filename)
         {
             XElement package = XElement.Load(filename);
-            Clear();
-            ProductId = (string)package.Element("ProductId") ?? "";
-            ProductName = (string)package.Element("ProductName") ?? "";
-            ProductVersion = (string)package.Element("ProductVersion") ?? "";
-            CustomVersion = (string)package.Element("CustomVersion") ?? "";
-            ResultVersion = (string)package.Element("ResultVersion") ?? "";
-            SystemInfoVersion = (string)package.Element("SystemInfoVersion") ?? "";
-            Result = (string)package.Element("Result") ?? "";
-            SystemInfo = (string)package.Element("SystemInfo") ?? "";
+            // Each field is the property of the same name; a field missing from the file is empty.
+            foreach (string name in Fields().Keys)
+            {
+                GetType().GetProperty(name).SetValue(this, (string)package.Element(name) ?? "");
+            }
         }
 
         public void Post()

@@ -62,7 +62,7 @@ namespace App.Conversion
             }
             string xml;
             m_fmsi.getXML(out xml);
-            return xml ?? Resources.CallCollectFirst;
+            return xml;
         }
 
         public string GetStyledXML(string style)
@@ -73,7 +73,7 @@ namespace App.Conversion
             }
             string xml;
             m_fmsi.getXMLStyled(out xml, style);
-            return xml ?? Resources.CallCollectFirst;
+            return xml;
         }
 
         public int GetMultiGPUCount()
@@ -87,7 +87,7 @@ namespace App.Conversion
             CheckCollected();
             string name;
             m_fmsi.getCPUName(out name);
-            return name ?? "";
+            return name;
         }
 
         public string GetGPUName()
@@ -95,7 +95,7 @@ namespace App.Conversion
             CheckCollected();
             string card = "";
             m_fmsi.getGraphicsCard(ref card);
-            return card ?? "";
+            return card;
         }
 
         public string GetOperatingSystem()

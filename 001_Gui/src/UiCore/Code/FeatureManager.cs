@@ -8,10 +8,9 @@ using System.Net;
 namespace UiCore.Code
 {
     /// <summary>
-    /// The licence: the saved key and the features it unlocks. Every edition but Basic needs a
-    /// licence that the licence service grants; this program holds no way to grant one itself, so
-    /// a key is validated only by asking the service, and every answer this code can read is a
-    /// refusal. Until then the features are those of the Basic edition.
+    /// The license: the saved key and the features it unlocks. A key is validated only by asking
+    /// the license service, and every answer is taken as a refusal, so the features are always
+    /// those of the Basic edition.
     /// </summary>
     public class FeatureManager
     {
@@ -55,14 +54,13 @@ namespace UiCore.Code
         }
 
         /// <summary>
-        /// Asks the licence service about the key. On a refusal, an error or an answer that is not
-        /// a licence, failCode and failReason say why and the features stay as they were; an
-        /// empty key leaves them empty.
+        /// Asks the license service about the key and returns false: failCode and failReason say
+        /// why (the service's answer, or the error reaching it). An empty key is not sent, and
+        /// failCode and failReason stay empty.
         /// </summary>
         public bool ValidateKeyOnline(string key, string assemblyVersion, string binaryVersion, string locale,
             out string failCode, out string failReason)
         {
-            // Without a key there is nothing to refuse: the edition is Basic.
             failCode = "";
             failReason = "";
             if (string.IsNullOrEmpty(key))
@@ -72,14 +70,14 @@ namespace UiCore.Code
             try
             {
                 NameValueCollection form = new NameValueCollection();
-                form["key"] = key ?? "";
-                form["version"] = assemblyVersion ?? "";
-                form["binaryVersion"] = binaryVersion ?? "";
-                form["locale"] = locale ?? "";
+                form["key"] = key;
+                form["version"] = assemblyVersion;
+                form["binaryVersion"] = binaryVersion;
+                form["locale"] = locale;
                 form["installationId"] = m_installationId;
                 using (WebClient client = new WebClient())
                 {
-                    answer = client.Encoding.GetString(client.UploadValues(Properties.Settings.Default.LicenceServiceUrl, form)).Trim();
+                    answer = client.Encoding.GetString(client.UploadValues(Properties.Settings.Default.LicenseServiceUrl, form)).Trim();
                 }
             }
             catch (Exception e)
@@ -103,7 +101,7 @@ namespace UiCore.Code
         }
 
         /// <summary>
-        /// The value of a feature, or null for a feature the licence does not name.
+        /// The value of a feature, or null for a feature the license does not name.
         /// </summary>
         public string GetFeatureValue(string name)
         {

@@ -39,9 +39,8 @@ namespace UiCore.Code
     /// </summary>
     public class GraphicsDeviceCaps
     {
-        private static List<GraphicsDeviceCaps> s_adapters;
+        private static List<GraphicsDeviceCaps> m_adapters;
 
-        public string Description { get; private set; }
         public long AdapterLuid { get; private set; }
         public DxFeatureLevel DxFeatureLevel { get; private set; }
         public List<Resolution> Resolutions { get; private set; }
@@ -62,7 +61,6 @@ namespace UiCore.Code
                     using (Device device = new Device(adapter, DeviceCreationFlags.None))
                     {
                         GraphicsDeviceCaps caps = new GraphicsDeviceCaps();
-                        caps.Description = adapter.Description;
                         caps.AdapterLuid = adapter.AdapterLuid;
                         caps.DxFeatureLevel = new DxFeatureLevel(device.FeatureLevel);
                         caps.Resolutions = adapter.Outputs
@@ -75,7 +73,7 @@ namespace UiCore.Code
                     }
                 }
             }
-            s_adapters = adapters;
+            m_adapters = adapters;
         }
 
         /// <summary>
@@ -85,9 +83,9 @@ namespace UiCore.Code
         {
             get
             {
-                if (s_adapters == null)
+                if (m_adapters == null)
                     Initialize();
-                return s_adapters.First();
+                return m_adapters.First();
             }
         }
 
@@ -98,9 +96,9 @@ namespace UiCore.Code
         {
             get
             {
-                if (s_adapters == null)
+                if (m_adapters == null)
                     Initialize();
-                return s_adapters.OrderByDescending(caps => (int)caps.DxFeatureLevel.Level).First();
+                return m_adapters.OrderByDescending(caps => (int)caps.DxFeatureLevel.Level).First();
             }
         }
     }
