@@ -18,6 +18,9 @@ namespace TestEngine
         private static void Main()
         {
             BenchmarkUtilityFactory.CreateWorkloadBrokerServer().Start(new EngineContent(), Console.In, Console.Out);
+            // The protocol has ended: exit now rather than wait on idle pool threads, which Mono
+            // at times does for many seconds.
+            Environment.Exit(0);
         }
     }
 
