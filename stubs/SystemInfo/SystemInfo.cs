@@ -14,40 +14,55 @@ using System.Xml.Linq;
 namespace SystemInfo
 {
     /// <summary>
-    /// What collect read, shared by both components.
+    /// What collect read, and the members both components offer: each component names its own
+    /// interfaces, and these public members implement the ones they share.
     /// </summary>
-    internal class Machine
+    [ComVisible(false)]
+    public abstract class Machine
     {
-        internal string Cpu = "";
-        internal string[] Gpus = new string[0];
-        internal string OperatingSystem = "";
-        internal ulong Memory = 0;
+        protected string m_cpu = "";
+        protected string[] m_gpus = new string[0];
+        protected string m_operatingSystem = "";
+        protected ulong m_memory = 0;
 
-        internal static string Version
+        protected static string Version
         {
             get { return Assembly.GetExecutingAssembly().GetName().Version.ToString(); }
         }
 
-        internal void Collect()
+        protected string GpuNames
         {
-            Cpu = Read("Win32_Processor", "Name").FirstOrDefault() ?? "";
-            Gpus = Read("Win32_VideoController", "Name").ToArray();
-            OperatingSystem = Read("Win32_OperatingSystem", "Caption").FirstOrDefault() ?? "";
-            Memory = Convert.ToUInt64(Read("Win32_ComputerSystem", "TotalPhysicalMemory").FirstOrDefault() ?? "0");
+            get { return string.Join(", ", m_gpus); }
         }
 
-        internal string GpuNames
+        public void collect(string key)
         {
-            get { return string.Join(", ", Gpus); }
+            m_cpu = Read("Win32_Processor", "Name").FirstOrDefault() ?? "";
+            m_gpus = Read("Win32_VideoController", "Name").ToArray();
+            m_operatingSystem = Read("Win32_OperatingSystem", "Caption").FirstOrDefault() ?? "";
+            m_memory = Convert.ToUInt64(Read("Win32_ComputerSystem", "TotalPhysicalMemory").FirstOrDefault() ?? "0");
         }
 
-        internal string Xml()
+        public void getXML(out string xml)
         {
-            return new XDocument(new XElement("SystemInfo",
-                new XElement("Cpu", Cpu),
-                Gpus.Select(gpu => new XElement("Gpu", gpu)),
-                new XElement("OperatingSystem", OperatingSystem),
-                new XElement("Memory", Memory))).ToString();
+            xml = new XDocument(new XElement("SystemInfo",
+                new XElement("Cpu", m_cpu),
+                m_gpus.Select(gpu => new XElement("Gpu", gpu)),
+                new XElement("OperatingSystem", m_operatingSystem),
+                new XElement("Memory", m_memory))).ToString();
+        }
+
+        /// <summary>
+        /// The style is not applied: the document is the one getXML returns.
+        /// </summary>
+        public void getXMLStyled(out string xml, string style)
+        {
+            getXML(out xml);
+        }
+
+        public void getCPUName(out string name)
+        {
+            name = m_cpu;
         }
 
         private static IEnumerable<string> Read(string wmiClass, string property)
@@ -64,62 +79,37 @@ namespace SystemInfo
     [Guid("650ED7E6-C210-4476-A628-33AD4B58282F")]
     [ProgId("Minotec.SystemInfo")]
     [ClassInterface(ClassInterfaceType.None)]
-    public class SystemInfoComponent : fmsi_interop.IMinotecSystemInfo2, fmsi_interop.IMinotecSystemInfoVersion,
+    public class SystemInfoComponent : Machine, fmsi_interop.IMinotecSystemInfo2, fmsi_interop.IMinotecSystemInfoVersion,
         fmsi_interop.IMinotecSystemInfoQuery, fmsi_interop.IMinotecSystemInfoMultiGPU
     {
-        private Machine m_machine = new Machine();
-
-        public void collect(string key)
-        {
-            m_machine.Collect();
-        }
-
-        public void getXML(out string xml)
-        {
-            xml = m_machine.Xml();
-        }
-
-        /// <summary>
-        /// The style is not applied: the document is the one getXML returns.
-        /// </summary>
-        public void getXMLStyled(out string xml, string style)
-        {
-            xml = m_machine.Xml();
-        }
-
         public void getXMLVersion(out string versionstr)
         {
-            versionstr = Machine.Version;
+            versionstr = Version;
         }
 
         public void getBinVersion(out string versionstr)
         {
-            versionstr = Machine.Version;
-        }
-
-        public void getCPUName(out string name)
-        {
-            name = m_machine.Cpu;
+            versionstr = Version;
         }
 
         public void getGPUName(out string card)
         {
-            card = m_machine.GpuNames;
+            card = GpuNames;
         }
 
         public void getOS(out string os)
         {
-            os = m_machine.OperatingSystem;
+            os = m_operatingSystem;
         }
 
         public void getMemory(out ulong memory)
         {
-            memory = m_machine.Memory;
+            memory = m_memory;
         }
 
         public void getMultiGPUCount(out uint count)
         {
-            count = (uint)m_machine.Gpus.Length;
+            count = (uint)m_gpus.Length;
         }
     }
 
@@ -127,33 +117,11 @@ namespace SystemInfo
     [Guid("2BC0287C-14E0-4E14-A74B-56C8A68505AE")]
     [ProgId("Minotec.SystemInfoCompat")]
     [ClassInterface(ClassInterfaceType.None)]
-    public class SystemInfoCompatComponent : fmsicompat_interop.IMinotecSystemInfo
+    public class SystemInfoCompatComponent : Machine, fmsicompat_interop.IMinotecSystemInfo
     {
-        private Machine m_machine = new Machine();
-
-        public void collect(string key)
-        {
-            m_machine.Collect();
-        }
-
-        public void getXML(out string xml)
-        {
-            xml = m_machine.Xml();
-        }
-
-        public void getXMLStyled(out string xml, string style)
-        {
-            xml = m_machine.Xml();
-        }
-
-        public void getCPUName(out string name)
-        {
-            name = m_machine.Cpu;
-        }
-
         public void getGraphicsCard(ref string card)
         {
-            card = m_machine.GpuNames;
+            card = GpuNames;
         }
     }
 }
