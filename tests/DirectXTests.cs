@@ -36,7 +36,7 @@ namespace Tests
         public void DataStreamKeepsItsBoundsAndAccess()
         {
             DataStream stream = new DataStream(100);
-            Assert.Equal(90, stream.Seek(10, SeekOrigin.End));
+            Assert.Equal(90, stream.Seek(-10, SeekOrigin.End));
             Assert.Throws<InvalidOperationException>(() => stream.Seek(101, SeekOrigin.Begin));
             Assert.Throws<InvalidOperationException>(() => stream.Seek(-91, SeekOrigin.Current));
             Assert.Equal(90, stream.Position);

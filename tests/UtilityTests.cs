@@ -303,6 +303,11 @@ namespace Tests
             timer.Stop();
             Assert.InRange(timer.Elapsed(), 100, 1000);
             Assert.InRange(timer.GetDeviation(), 5000, 20000);
+
+            // A run shorter than a millisecond: its deviation is asked for without throwing.
+            timer.Start();
+            timer.Stop();
+            timer.GetDeviation();
         }
 
         [Fact]

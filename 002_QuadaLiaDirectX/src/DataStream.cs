@@ -155,10 +155,10 @@ namespace QuadaLia.DirectX
                     result = m_Position + offset;
                     break;
 
-                // The offset counts backward from the end: with size 100 and offset 10 the
-                // position is 90, and a negative offset throws.
+                // The offset is added to the end: with size 100 and offset -10 the position is 90,
+                // and a positive offset throws.
                 case SeekOrigin.End:
-                    result = m_Size - offset;
+                    result = m_Size + offset;
                     break;
 
                 // An unknown origin seeks to 0.

@@ -50,11 +50,17 @@ namespace QuadaLia.DirectX
 
 			byte[] buffer = new byte[length];
 
-			// A single Read call may return fewer bytes than requested, and in that case this
-			// method throws rather than trying to read again.
-			if (stream.Read(buffer, 0, length) != length)
-				throw new Exception(string.Format(CultureInfo.InvariantCulture,
-					"Failed to read {0} bytes from stream.", length));
+			// A single Read call may return fewer bytes than requested, so Read is called again
+			// until the buffer is full; the method throws when the stream ends first.
+			int read = 0;
+			while (read < length)
+			{
+				int count = stream.Read(buffer, read, length - read);
+				if (count <= 0)
+					throw new Exception(string.Format(CultureInfo.InvariantCulture,
+						"Failed to read {0} bytes from stream.", length));
+				read += count;
+			}
 
 			return buffer;
 		}

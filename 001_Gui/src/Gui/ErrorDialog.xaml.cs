@@ -88,6 +88,7 @@ namespace Gui
             browser.StartInfo.UseShellExecute = true;
             browser.StartInfo.FileName = GetString("tab.help.supportUrl");
             browser.Start();
+            browser.Dispose();
         }
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
@@ -99,6 +100,7 @@ namespace Gui
             browser.StartInfo.UseShellExecute = true;
             browser.StartInfo.FileName = GetString("tab.help.faqUrl");
             browser.Start();
+            browser.Dispose();
         }
 
 

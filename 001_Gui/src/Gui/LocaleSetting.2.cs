@@ -141,6 +141,7 @@ namespace Gui {
                 } catch (Exception) {
                     // Non-critical error. Let it pass.
                 }
+                baseKey.Close();
             }
 
             if (lcid >= 0) {

@@ -1567,6 +1567,7 @@ namespace Gui
                 // Collect HTTP response as a string
                 StreamReader sr = new StreamReader(res.GetResponseStream(), encoding);
                 string document = sr.ReadToEnd();
+                res.Close();
 
                 // Convert HTTP response to XmlDocument
                 XmlDocument doc = new XmlDocument();

@@ -18,15 +18,16 @@ namespace App.Conversion
         public const string GetResults = "RESULTS";
         public const string Watchdog = "WATCHDOG ";
 
-        // The settings block: the client sends Idle + BeginBlock, Idle + BlockLine + each line
-        // and Idle + EndBlock, which the server reads as Settings, Line and End.
-        public const string Idle = "SETTINGS";
+        // The settings block: the client sends SettingsCommand + BeginBlock, SettingsCommand +
+        // BlockLine + each line and SettingsCommand + EndBlock, which the server reads as Settings,
+        // Line and End.
+        public const string SettingsCommand = "SETTINGS";
         public const string BeginBlock = " BEGIN";
         public const string BlockLine = " LINE ";
         public const string EndBlock = " END";
-        public const string Settings = Idle + BeginBlock;
-        public const string Line = Idle + BlockLine;
-        public const string End = Idle + EndBlock;
+        public const string Settings = SettingsCommand + BeginBlock;
+        public const string Line = SettingsCommand + BlockLine;
+        public const string End = SettingsCommand + EndBlock;
 
         // Response texts, each after its WorkloadResponseCode.
         public const string WORK_READY = "READY";

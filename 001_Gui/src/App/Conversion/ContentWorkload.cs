@@ -105,8 +105,8 @@ namespace App.Conversion
 
         public WorkloadResponseCode GetLastError(out string errorMessage)
         {
-            m_lastErrorMessage = "";
             errorMessage = m_lastErrorMessage;
+            m_lastErrorMessage = "";
             return m_lastError;
         }
 

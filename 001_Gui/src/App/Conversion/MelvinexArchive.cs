@@ -29,12 +29,14 @@ namespace App.Conversion
 			uint tag = ReadUInt32();
 			if (tag != m_PackageMagic)
 			{
+				m_fileStream.Close();
 				throw new Exception(Resources.MelvinexArchive_MelvinexArchive_ArchiveBadMagic);
 			}
 
 			uint version = ReadUInt32();
 			if (version != m_PackageVersion)
 			{
+				m_fileStream.Close();
 				throw new Exception(Resources.MelvinexArchive_MelvinexArchive_ArchiveUnsupportedVersion);
 			}
 
@@ -89,18 +91,20 @@ namespace App.Conversion
 
 			// File.Create truncates any existing file. Data is copied in 512000-byte chunks, so
 			// 1200000 bytes are written as 512000, 512000 and 176000.
-			FileStream fstream = File.Create(fullPath);
-			m_fileStream.Position = fileInfo.m_Position;
-			long remainingcount = fileInfo.m_Size;
-			byte[] data = new byte[512000];
-			while (remainingcount > 0)
+			using (FileStream fstream = File.Create(fullPath))
 			{
-				int count = remainingcount > 512000 ? 512000 : (int)remainingcount;
-				CheckedRead(data, count);
-				fstream.Write(data, 0, count);
-				remainingcount -= count;
+				m_fileStream.Position = fileInfo.m_Position;
+				long remainingcount = fileInfo.m_Size;
+				byte[] data = new byte[512000];
+				while (remainingcount > 0)
+				{
+					int count = remainingcount > 512000 ? 512000 : (int)remainingcount;
+					CheckedRead(data, count);
+					fstream.Write(data, 0, count);
+					remainingcount -= count;
+				}
+				fstream.Close();
 			}
-			fstream.Close();
 			return fullPath;
 		}
 

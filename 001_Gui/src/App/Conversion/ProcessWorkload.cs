@@ -271,7 +271,7 @@ namespace App.Conversion
             State = WorkloadState.Settings;
             // The state is set before queuing so that SendCommand's state check passes. Idle is
             // then polled every 100 ms with no overall limit.
-            SendCommandThreaded(WorkloadState.Settings, Constants.Idle);
+            SendCommandThreaded(WorkloadState.Settings, Constants.SettingsCommand);
             while (WaitForIdle(100) == false)
                 ;
 

@@ -41,7 +41,7 @@ namespace App.Conversion
 
         public double GetDeviation()
         {
-            return (m_utcStop - m_utcStart) / Elapsed();
+            return (double)(m_utcStop - m_utcStart) / Elapsed();
         }
     }
 }

@@ -118,7 +118,7 @@ namespace App.Conversion
                         // The first line without it ends the block and is consumed here, not
                         // dispatched as a command.
                         xmlLine = ReadCommandLine();
-                        if (xmlLine.StartsWith(Constants.Line)) {
+                        if (xmlLine != null && xmlLine.StartsWith(Constants.Line)) {
                             settings.AppendLine(xmlLine.Substring(Constants.Line.Length));
                         } else {
                             break;
@@ -126,7 +126,7 @@ namespace App.Conversion
                     }
 
                     // Now datalines should have settins objects
-                    if (xmlLine.StartsWith(Constants.End))
+                    if (xmlLine != null && xmlLine.StartsWith(Constants.End))
                     {
                         // Apply the settings
                         WriteResponseLine(WorkloadResponseCode.SettingsOK, Constants.WORK_SETTINGS_READ);

@@ -191,8 +191,7 @@ namespace Gui.Code
                 testSelection.GameTest6 = true;
                 testSelection.Demo = false;
             }
-
-            if (launchType == LaunchType.Demo)
+            else if (launchType == LaunchType.Demo)
             {
                 testSelection.GameTest1 = false;
                 testSelection.GameTest2 = false;

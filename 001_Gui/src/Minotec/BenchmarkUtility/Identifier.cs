@@ -71,13 +71,15 @@ namespace Minotec.BenchmarkUtility
 			{
 				try
 				{
-					IsolatedStorageFile isolatedStore = IsolatedStorageFile.GetUserStoreForAssembly();
-					IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.Open, isolatedStore);
-					Byte[] data = new Byte[128];
-					int length = isoStream.Read(data, 0, data.Length);
-					isoStream.Close();
-					isolatedStore.Close();
-					return Encoding.ASCII.GetString(data, 0, length);
+					using (IsolatedStorageFile isolatedStore = IsolatedStorageFile.GetUserStoreForAssembly())
+					using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.Open, isolatedStore))
+					{
+						Byte[] data = new Byte[128];
+						int length = isoStream.Read(data, 0, data.Length);
+						isoStream.Close();
+						isolatedStore.Close();
+						return Encoding.ASCII.GetString(data, 0, length);
+					}
 				}
 				catch (Exception)
 				{

@@ -166,6 +166,7 @@ namespace UiCore.Code
             process.StartInfo.UseShellExecute = true;
             process.StartInfo.FileName = filename;
             process.Start();
+            process.Dispose();
         }
 
         /// <summary>
