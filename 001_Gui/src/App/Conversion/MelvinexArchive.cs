@@ -103,7 +103,6 @@ namespace App.Conversion
 					fstream.Write(data, 0, count);
 					remainingcount -= count;
 				}
-				fstream.Close();
 			}
 			return fullPath;
 		}

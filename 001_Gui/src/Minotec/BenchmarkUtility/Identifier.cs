@@ -76,8 +76,6 @@ namespace Minotec.BenchmarkUtility
 					{
 						Byte[] data = new Byte[128];
 						int length = isoStream.Read(data, 0, data.Length);
-						isoStream.Close();
-						isolatedStore.Close();
 						return Encoding.ASCII.GetString(data, 0, length);
 					}
 				}
