@@ -73,8 +73,7 @@ namespace QuadaLia.DirectX
                     throw new ArgumentOutOfRangeException("sizeInBytes");
 
                 // The memory is not zeroed and is freed with FreeHGlobal once the stream owns it.
-                sbyte* buffer = (sbyte*) Marshal.AllocHGlobal(new IntPtr(sizeInBytes)).ToPointer();
-                m_Buffer = buffer;
+                m_Buffer = (sbyte*) Marshal.AllocHGlobal(new IntPtr(sizeInBytes)).ToPointer();
                 m_Size = sizeInBytes;
                 m_OwnsBuffer = true;
                 m_CanRead = canRead;
@@ -103,8 +102,7 @@ namespace QuadaLia.DirectX
                 if (sizeInBytes < 1L)
                     throw new ArgumentOutOfRangeException("sizeInBytes");
 
-                sbyte* buffer = (sbyte*) Marshal.AllocHGlobal(new IntPtr(sizeInBytes)).ToPointer();
-                m_Buffer = buffer;
+                m_Buffer = (sbyte*) Marshal.AllocHGlobal(new IntPtr(sizeInBytes)).ToPointer();
                 m_Size = sizeInBytes;
                 m_OwnsBuffer = true;
                 m_CanRead = true;
@@ -349,8 +347,7 @@ namespace QuadaLia.DirectX
         {
             get
             {
-                IntPtr result = new IntPtr(m_Buffer);
-                return result;
+                return new IntPtr(m_Buffer);
             }
         }
 

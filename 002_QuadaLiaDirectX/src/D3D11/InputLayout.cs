@@ -22,7 +22,7 @@ namespace QuadaLia.DirectX.D3D11
 
 		#region Properties
 
-		internal unsafe ID3D11InputLayout* Native
+		internal new unsafe ID3D11InputLayout* Native
 		{
 			// The base pointer is cast back to the derived interface type, and this only holds
 			// because the constructor accepted an ID3D11InputLayout.

@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 namespace QuadaLia.DirectX.D3D11
@@ -129,14 +128,14 @@ namespace QuadaLia.DirectX.D3D11
         /// </summary>
         internal unsafe void Fill(D3D11_RENDER_TARGET_BLEND_DESC* native)
         {
-            *(int*) native = m_BlendEnable ? 1 : 0;
-            *(int*) ((IntPtr) native + 4) = (int) m_SourceBlend;
-            *(int*) ((IntPtr) native + 8) = (int) m_DestinationBlend;
-            *(int*) ((IntPtr) native + 12) = (int) m_BlendOp;
-            *(int*) ((IntPtr) native + 16) = (int) m_SourceBlendAlpha;
-            *(int*) ((IntPtr) native + 20) = (int) m_DestinationBlendAlpha;
-            *(int*) ((IntPtr) native + 24) = (int) m_BlendOpAlpha;
-            *(ColorWriteEnable*)((IntPtr) native + 28) = m_RenderTargetWriteMask;
+            native->BlendEnable = m_BlendEnable ? 1 : 0;
+            native->SrcBlend = (int) m_SourceBlend;
+            native->DestBlend = (int) m_DestinationBlend;
+            native->BlendOp = (int) m_BlendOp;
+            native->SrcBlendAlpha = (int) m_SourceBlendAlpha;
+            native->DestBlendAlpha = (int) m_DestinationBlendAlpha;
+            native->BlendOpAlpha = (int) m_BlendOpAlpha;
+            native->RenderTargetWriteMask = (byte) m_RenderTargetWriteMask;
         }
     }
 }

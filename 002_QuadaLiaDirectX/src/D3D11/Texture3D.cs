@@ -65,7 +65,7 @@ namespace QuadaLia.DirectX.D3D11
             m_miscFlags = (ResourceMiscFlags) description.MiscFlags;
         }
 
-        internal unsafe ID3D11Texture3D* Native
+        internal new unsafe ID3D11Texture3D* Native
         {
             // This cast is valid only because the constructor was given an ID3D11Texture3D.
             get { return (ID3D11Texture3D*)((ComObject)this).Native; }

@@ -40,13 +40,13 @@ namespace QuadaLia.DirectX.D3D11
         }
 
         /// <summary>
-        /// The cast goes through object, so a mismatched resource throws at run time.
+        /// Throws InvalidCastException if the resource is not a Texture3D.
         /// </summary>
         public Texture3D Texture3D
         {
             get
             {
-                return (Texture3D) (object) m_resource;
+                return (Texture3D) m_resource;
             }
         }
 
