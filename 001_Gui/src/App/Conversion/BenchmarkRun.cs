@@ -10,9 +10,9 @@ namespace App.Conversion
     partial class BenchmarkRun : IBenchmarkRun
     {
         /// <summary>
-        /// 0xEA60 is 60000 ms, one minute.
+        /// 60000 ms, one minute.
         /// </summary>
-        private const int TimeoutMilliseconds = 0xEA60;
+        private const int TimeoutMilliseconds = 60000;
 
         private XElement m_ResultXml = null;          
         private XElement m_BenchmarkXml = null;
@@ -46,7 +46,6 @@ namespace App.Conversion
 
         public XElement GetBenchmarkXml()
         {
-            if (m_ResultXml == null) return null;
             return m_ResultXml;
         }
 

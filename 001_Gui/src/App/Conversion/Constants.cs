@@ -106,7 +106,7 @@ namespace App.Conversion
 
     internal static class InternalUtilityFactory
     {
-        internal static class GreetingHelper
+        internal static class PlatformHelper
         {
             /// <summary>
             /// The platform tag that settings names may carry after a colon, as in "Bin:x64".

@@ -173,7 +173,7 @@ namespace App.Conversion
         }
 
 
-        public void OnEnterWorkExtra(object foo, EventArgs args)
+        public void OnEnterWorkExtra(object sender, EventArgs args)
         {
             // Entering WorkExtra sets WorkExtraEvent and resets IdleEvent.
             State = WorkloadState.WorkExtra;

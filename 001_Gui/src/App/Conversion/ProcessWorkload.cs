@@ -190,7 +190,7 @@ namespace App.Conversion
         }
 
         // Function thread for sending commands
-        public void SendCommand(Object pars_)
+        public void SendCommand(Object state)
         {
             // State Command Response
             // Idle SetSettings->
@@ -207,52 +207,49 @@ namespace App.Conversion
             // Init -> Cancel-> Idle
             // Work -> Cancel-> Idle
 
-            CommandRequest pars = (CommandRequest) pars_;
+            CommandRequest request = (CommandRequest) state;
             // Once in Exit, no command is written.
             if (State == WorkloadState.Exit)
                 return;
             // Idle and Exit commands are written in any state. The other commands are written only
             // while the current state equals the requested one; otherwise they are silently
             // dropped.
-            switch (pars.m_state)
+            switch (request.m_state)
             {
                 // Always allowed commands
                 case WorkloadState.Idle:
                 case WorkloadState.Exit:
                     // Command permitted
-                    WriteCommand(pars.m_command);
+                    WriteCommand(request.m_command);
                     break;
                 // Only in correct state commands
                 case WorkloadState.SingleInit:
                 case WorkloadState.Init:
                 case WorkloadState.Work:
                 case WorkloadState.Deinit:
-                    if (State == pars.m_state)
+                    if (State == request.m_state)
                     {
                         // Command permitted
-                        WriteCommand(pars.m_command);
-                        break;
+                        WriteCommand(request.m_command);
                     }
                     break;
                 // Need to send additional data
                 case WorkloadState.Settings:
-                    if (State == pars.m_state)
+                    if (State == request.m_state)
                     {
                         // Command permitted
-                        WriteCommand(pars.m_command + Constants.BeginBlock);
+                        WriteCommand(request.m_command + Constants.BeginBlock);
                         // Split here, since true separator is
                         // /r/n no /n
-                        char[] splitter = new char[2];
-                        splitter[0] = '\r';
-                        splitter[1] = '\n';
+                        char[] splitter = { '\r', '\n' };
                         // Splitting on both characters with RemoveEmptyEntries handles "\r\n" and
                         // "\n" alike and drops blank lines.
                         string[] lines = m_settingsParser.ToString().Split(splitter, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string line in lines)
                         {
-                            WriteCommand(pars.m_command + Constants.BlockLine + line);
+                            WriteCommand(request.m_command + Constants.BlockLine + line);
                         }
-                        WriteCommand(pars.m_command + Constants.EndBlock);
+                        WriteCommand(request.m_command + Constants.EndBlock);
                     }
                     break;
             }

@@ -139,10 +139,10 @@ namespace App.Conversion
                         {
 
                             // Resource set name
-                            string resourceSetName = setNode.Element(StringTable.ReadTextAt474Len8()) != null ? setNode.Element(StringTable.ReadTextAt474Len8()).Value : "";
+                            string setName = setNode.Element(StringTable.ReadTextAt474Len8()) != null ? setNode.Element(StringTable.ReadTextAt474Len8()).Value : "";
                             // Fixed once here and reused as the prefix for every entry of this
                             // set.
-                            resourceSetName = FixName(resourceSetName);
+                            setName = FixName(setName);
 
                             if
                             (
@@ -150,23 +150,23 @@ namespace App.Conversion
                                 setNode.Element(StringTable.ѓ()).Elements(StringTable.б()) != null
                             )
                             {
-                                IEnumerable<XElement> resources = setNode.Element(StringTable.ѓ()).Elements(StringTable.б());
+                                IEnumerable<XElement> workloads = setNode.Element(StringTable.ѓ()).Elements(StringTable.б());
 
-                                foreach (XElement resource in resources)
+                                foreach (XElement workload in workloads)
                                 {
-                                    // If this resource is not enabled, there is no data for it. Continue.
-                                    if (resource.Element(StringTable.Њ()) != null &&
-                                        resource.Element(StringTable.Њ()).Elements(StringTable.Э()) != null)
+                                    // If this workload is not enabled, there is no data for it. Continue.
+                                    if (workload.Element(StringTable.Њ()) != null &&
+                                        workload.Element(StringTable.Њ()).Elements(StringTable.Э()) != null)
                                     {
                                         // Resource name
-                                        string resourceName = resource.Element(StringTable.ReadTextAt474Len8()) != null ? resource.Element(StringTable.ReadTextAt474Len8()).Value : "";
+                                        string workloadName = workload.Element(StringTable.ReadTextAt474Len8()) != null ? workload.Element(StringTable.ReadTextAt474Len8()).Value : "";
 
                                         // Remove spaces and such.
-                                        resourceName = FixName(resourceName);
+                                        workloadName = FixName(workloadName);
 
-                                        IEnumerable<XElement> resourceNodes = resource.Element(StringTable.Њ()).Elements(StringTable.Э());
+                                        IEnumerable<XElement> workloadResults = workload.Element(StringTable.Њ()).Elements(StringTable.Э());
                                         // Result.
-                                        foreach (XElement result in resourceNodes)
+                                        foreach (XElement result in workloadResults)
                                         {
                                             // Index
                                             string ind = "";
@@ -181,12 +181,12 @@ namespace App.Conversion
                                                 ind = result.Attribute(StringTable.ReadTextAt3096Len12()).Value;
                                             }
 
-                                            // Store results without explicit resource name when it equals the set name.
-                                            string preName = resourceSetName == resourceName
+                                            // Store results without explicit workload name when it equals the set name.
+                                            string preName = setName == workloadName
                                                 ?
-                                                FixName(resourceSetName + StringTable.њ() + ind)
+                                                FixName(setName + StringTable.њ() + ind)
                                                 :
-                                                FixName(resourceSetName + StringTable.њ() + resourceName + StringTable.њ() + ind);
+                                                FixName(setName + StringTable.њ() + workloadName + StringTable.њ() + ind);
 
                                             // Value.
                                             XElement valueNode = result.Element(StringTable.δ());
@@ -242,7 +242,6 @@ namespace App.Conversion
                                             // Export ancillary results.
                                             if ((details & ResultExporterDetailLevel.SecondaryResults) != 0
                                                 && result.Element(StringTable.κ()) != null
-                                                && result.Element(StringTable.κ()) != null
                                                 && result.Element(StringTable.κ()).Elements(StringTable.α()) != null)
                                             {
                                                 IEnumerable<XElement> anciResults = result.Element(StringTable.κ()).Elements(StringTable.α());
@@ -267,7 +266,6 @@ namespace App.Conversion
 
                                             // Export logs.
                                             if ((details & ResultExporterDetailLevel.Log) != 0
-                                                && result.Element(StringTable.λ()) != null
                                                 && result.Element(StringTable.λ()) != null
                                                 && result.Element(StringTable.λ()).Elements(StringTable.ε()) != null)
                                             {

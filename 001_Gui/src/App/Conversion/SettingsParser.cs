@@ -17,7 +17,7 @@ namespace App.Conversion
     class SettingsParser : ISettingsParser
     {
         // For the settings
-        private System.Xml.Linq.XElement m_settings;
+        private XElement m_settings;
 
         public SettingsParser()
         {
@@ -62,9 +62,9 @@ namespace App.Conversion
         public IEnumerable<string> GetValues(string name) {
             IEnumerable<string> result;
 
-            char[] separators = new char[1]; separators[0] = ':';
+            char[] separators = { ':' };
 
-            string platform = InternalUtilityFactory.GreetingHelper.GetPlatformName();
+            string platform = InternalUtilityFactory.PlatformHelper.GetPlatformName();
             result = m_settings.Elements()
                 .Where(setting => setting.Element(Constants.Name).Value.Split(separators).First() == name &&
                         setting.Element(Constants.Name).Value.Split(separators).Skip(1).Contains(platform))

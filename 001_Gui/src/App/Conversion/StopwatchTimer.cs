@@ -9,26 +9,26 @@ namespace App.Conversion
     /// </summary>
     class StopwatchTimer : ITimer
     {
-        Stopwatch m_ws; // Measured
+        Stopwatch m_stopwatch; // Measured
 
         long m_utcStart;
         long m_utcStop;
 
         public StopwatchTimer()
         {   
-            m_ws = new Stopwatch();
+            m_stopwatch = new Stopwatch();
         }
 
         public void Start()
         {
-            m_ws.Reset();
-            m_ws.Start();
+            m_stopwatch.Reset();
+            m_stopwatch.Start();
             m_utcStart = DateTime.UtcNow.Ticks;
         }
 
         public void Stop()
         {
-            m_ws.Stop();
+            m_stopwatch.Stop();
             m_utcStop = DateTime.UtcNow.Ticks;
         }
 
@@ -36,7 +36,7 @@ namespace App.Conversion
         {
             // Returns milliseconds. For example, 3,000,000 ticks at a frequency of 1,000,000 gives
             // 3000. Multiplying first keeps the fraction of a second.
-            return (1000 * m_ws.ElapsedTicks) / Stopwatch.Frequency; 
+            return (1000 * m_stopwatch.ElapsedTicks) / Stopwatch.Frequency; 
         }
 
         public double GetDeviation()

@@ -14,7 +14,7 @@ namespace App.Conversion
         /// thread. Public methods block on Invoke, except Collect, which queues its work with
         /// BeginInvoke.
         /// </summary>
-        private volatile bool collecting = false;
+        private volatile bool m_collecting = false;
         #region "Delegate definitions"
         public delegate void CollectDelegate();
         public delegate string StringQuery();
@@ -94,17 +94,17 @@ namespace App.Conversion
             {
                 throw new SystemInfoException(Resources.NotInitialized);
             }
-            if (collecting)
+            if (m_collecting)
             {
                 throw new SystemInfoException(Resources.AlreadyCollecting); 
             }
             m_collectingDone = false;
-            collecting = true;
+            m_collecting = true;
             m_dispatcher.BeginInvoke(DispatcherPriority.Normal, new CollectDelegate(CollectProcess));
         }
         public bool Collecting
         {
-            get { return collecting; }
+            get { return m_collecting; }
         }
         public string GetXML()
         {
@@ -114,8 +114,7 @@ namespace App.Conversion
             {
                 return Resources.CallCollectFirst;
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetXMLProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetXMLProcess));
             if (result == null)
             {
                 result = Resources.CallCollectFirst;
@@ -129,8 +128,7 @@ namespace App.Conversion
             {
                 return Resources.CallCollectFirst;
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StyledXmlQuery(GetStyledXMLProcess), style);
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StyledXmlQuery(GetStyledXMLProcess), style);
             if (result == null)
             {
                 result = Resources.CallCollectFirst;
@@ -158,8 +156,7 @@ namespace App.Conversion
             {
                 throw new SystemInfoException(Resources.CallCollectFirst2);
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetCPUNameProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetCPUNameProcess));
             if (result == null)
             {
                 // A null from the component becomes "", so callers can store the result directly.
@@ -178,8 +175,7 @@ namespace App.Conversion
                 throw new SystemInfoException(Resources.CallCollectFirst2);
             }
 
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetGPUNameProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetGPUNameProcess));
             if (result == null)
             {
                 result = "";
@@ -197,8 +193,7 @@ namespace App.Conversion
             {
                 throw new SystemInfoException(Resources.CallCollectFirst2);
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetOperatingSystemProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetOperatingSystemProcess));
             if (result == null)
             {
                 result = "";
@@ -228,8 +223,7 @@ namespace App.Conversion
             {
                 return Resources.CannotGetVersionNumbers;
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetXMLVersionProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetXMLVersionProcess));
             if (result == null)
             {
                 result = "";
@@ -243,8 +237,7 @@ namespace App.Conversion
             {
                 return Resources.CannotGetVersionNumbers;
             }
-            object tmpResult = m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetBinaryVersionProcess));
-            string result = (string)tmpResult;
+            string result = (string)m_dispatcher.Invoke(DispatcherPriority.Normal, new StringQuery(GetBinaryVersionProcess));
             if (result == null)
             {
                 result = "";
@@ -306,7 +299,7 @@ namespace App.Conversion
             }
             finally
             {
-                collecting = false;
+                m_collecting = false;
             }
         }
 

@@ -95,16 +95,14 @@ namespace App.Conversion
                     string results = m_workload.Results;
                     // Split here, since true separator is
                     // /r/n no /n
-                    char[] splitter = new char[2];
-                    splitter[0] = '\r';
-                    splitter[1] = '\n';
+                    char[] splitter = { '\r', '\n' };
                     string[] lines = results.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
 
                     // Change for multipart
                     WriteResponseLine(WorkloadResponseCode.ResultBegin, Constants.WORK_RESULTS_FOLLOW);
-                    foreach (string line2 in lines)
+                    foreach (string resultLine in lines)
                     {
-                        WriteResponseLine(WorkloadResponseCode.ResultLine, line2);
+                        WriteResponseLine(WorkloadResponseCode.ResultLine, resultLine);
                     }
                     WriteResponseLine(WorkloadResponseCode.ResultEnd, Constants.WORK_ALL_RESULTS_LOADED);
                 }

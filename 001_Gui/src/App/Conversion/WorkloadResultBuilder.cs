@@ -88,7 +88,7 @@ namespace App.Conversion
         public void AddPrimaryResult(string quantity, string unit, double value)
         {
             // Primary results carry no time, unlike log entries.
-            XElement primaryElement =  CreateLogEntry (quantity, unit, GetInvariantString(value));
+            XElement primaryElement =  CreatePrimaryResult(quantity, unit, GetInvariantString(value));
             AddPrimaryResultElement(primaryElement);
         }
 
@@ -155,7 +155,7 @@ namespace App.Conversion
             return entry;
         }
 
-        private XElement CreateLogEntry(string quantity, string unit, string value)
+        private XElement CreatePrimaryResult(string quantity, string unit, string value)
         {
             return CreateEntry(StringTable.δ(), StringTable.γ(), quantity, StringTable.β(), unit, value);
         }

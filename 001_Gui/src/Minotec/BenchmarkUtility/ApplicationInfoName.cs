@@ -16,7 +16,7 @@ namespace Minotec.BenchmarkUtility
 		public static string SystemGPU = Resources.ApplicationInfoName_SystemGPU;
 		public static string SystemOS = Resources.ApplicationInfoName_SystemOS;
 		public static string SystemMemory = Resources.ApplicationInfoName_SystemMemory;
-		public static string BenchmarkFinishTime = Resources.ApplicationInfoName_BenchmarkFinihTime;
+		public static string BenchmarkFinishTime = Resources.ApplicationInfoName_BenchmarkFinishTime;
 	}
 
 }

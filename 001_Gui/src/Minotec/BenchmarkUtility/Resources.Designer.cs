@@ -58,8 +58,8 @@ namespace Minotec.BenchmarkUtility {
             get { return ResourceManager.GetString("ApplicationInfoName_SystemMemory", Culture); }
         }
 
-        internal static string ApplicationInfoName_BenchmarkFinihTime {
-            get { return ResourceManager.GetString("ApplicationInfoName_BenchmarkFinihTime", Culture); }
+        internal static string ApplicationInfoName_BenchmarkFinishTime {
+            get { return ResourceManager.GetString("ApplicationInfoName_BenchmarkFinishTime", Culture); }
         }
 
         internal static string Identifier_KeyFileName {
