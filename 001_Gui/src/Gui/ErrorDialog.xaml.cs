@@ -18,8 +18,8 @@ namespace Gui
         /// </summary>
         public static void ShowDialog(string errorCode, string errorMessage)
                 {
-                        ErrorDialog x = new ErrorDialog(errorCode, errorMessage);
-                        x.ShowDialog();
+                        ErrorDialog dialog = new ErrorDialog(errorCode, errorMessage);
+                        dialog.ShowDialog();
 
                 }
 
@@ -29,10 +29,10 @@ namespace Gui
         private string GetString(string key)
         {
 
-            string x = Application.Current.Resources[key] as string;
-            if (x == null)
+            string text = Application.Current.Resources[key] as string;
+            if (text == null)
                 return "—";
-            return x;
+            return text;
         }
                 /// <summary>
                 /// The short text comes from "error.&lt;code&gt;", or the generic unknown-error

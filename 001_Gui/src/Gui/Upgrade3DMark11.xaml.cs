@@ -18,17 +18,17 @@ namespace Gui
                 /// </summary>
                 public static void ShowDialog(string upgradeUrl)
                 {
-                        Upgrade3DMark11 x = new Upgrade3DMark11(upgradeUrl);
-                        x.ShowDialog();
+                        Upgrade3DMark11 dialog = new Upgrade3DMark11(upgradeUrl);
+                        dialog.ShowDialog();
 
                 }
 
         private string GetString(string key)
         {
-            string x = Application.Current.Resources[key] as string;
-            if (x == null)
+            string text = Application.Current.Resources[key] as string;
+            if (text == null)
                 return "—";
-            return x;
+            return text;
         }
 
 

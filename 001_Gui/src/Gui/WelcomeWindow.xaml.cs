@@ -237,8 +237,8 @@ namespace Gui
             try
             {
                 ResultManager resultManager = new ResultManager(this.m_AssemblyVersion, this.m_SystemInfo.GetBinaryVersion());
-                Window1 wnd1 = new Window1(this.m_FeatureManager, this.m_SystemInfo, resultManager);
-                wnd1.Show();
+                Window1 mainWindow = new Window1(this.m_FeatureManager, this.m_SystemInfo, resultManager);
+                mainWindow.Show();
             }
             catch (System.Exception ex)
             {

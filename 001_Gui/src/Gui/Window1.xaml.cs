@@ -24,9 +24,9 @@ namespace Gui
         /// work succeeded. It is cleared before the thread starts and read only after PushFrame
         /// returns.
         /// </summary>
-        string dataDemoAppKey;
-        bool demoAppCanceled;
-        bool demoAppError;
+        string threadError;
+        bool benchmarkCanceled;
+        bool benchmarkError;
         string benchmarkMessage;
         bool resultAvailable;
         bool hasResult;
@@ -34,7 +34,7 @@ namespace Gui
         ResultManager resultManager;
         ISystemInfo systemInfo;
         /// <summary>
-        /// Shared by StartAppIfNeeded, PostOnline and DoRunTest to run a nested message loop. Each
+        /// Shared by CollectSystemInfoIfNeeded, PostOnline and DoRunTest to run a nested message loop. Each
         /// caller sets Continue to true before PushFrame, and the worker thread or the EndBenchmark
         /// event sets it to false so that PushFrame returns.
         /// </summary>
@@ -45,7 +45,7 @@ namespace Gui
         TabItem tabItemAdvanced;
         TabItem tabItemDevelop;
 
-        string appText;
+        string appDirectory;
         string upgradeError = "";
         string binaryValue;
         bool upgradeAvailable;
@@ -59,7 +59,7 @@ namespace Gui
         bool selectionChangedByCode = true;
 
         /// <summary>
-        /// Label font sizes recorded by ScaleScreen. DownscaleScreen restores them before
+        /// Label font sizes recorded by StoreFontSizes. DownscaleScreen restores them before
         /// UpscaleScreen enlarges labels for one locale, so repeated language switches never grow
         /// fonts cumulatively.
         /// </summary>
@@ -113,7 +113,7 @@ namespace Gui
 
             // Install directory. DoRunTest makes it the current directory while the benchmark
             // runs, and it is written into the result's application info.
-            appText = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(assembly.Location));
+            appDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(assembly.Location));
             // Runs before the saved tab index is applied, because it changes how many tabs exist.
             UpdateEdition();
             UpdateLanguageSelector();
@@ -141,7 +141,7 @@ namespace Gui
             Directory.SetCurrentDirectory(workFolder);
 
             // Remember label font sizes once the window is fully built
-            ScaleScreen(this);
+            StoreFontSizes(this);
             // Runs on a background thread so that the network request never delays opening the
             // window.
             CheckLatestVersion();
@@ -224,7 +224,7 @@ namespace Gui
             ShowWaitControl(true);
             try
             {
-                StartAppIfNeeded();
+                CollectSystemInfoIfNeeded();
 
                 PresetType tests;
                 // Edition 0 always runs the Performance preset, whatever the preset radio buttons
@@ -243,7 +243,7 @@ namespace Gui
                     // In the full run the benchmark starts only if the demo finished without
                     // cancel or error.
                     RunDemo(tests);
-                    if (!demoAppError && !demoAppCanceled)
+                    if (!benchmarkError && !benchmarkCanceled)
                         RunTest(LaunchType.Benchmark, tests);
                 }
                 else
@@ -277,7 +277,7 @@ namespace Gui
             ShowWaitControl(true);
             try
             {
-                StartAppIfNeeded();
+                CollectSystemInfoIfNeeded();
 
                 // The level comes from the current settings, not from the radio buttons. It stays
                 // Custom unless every value matches one preset exactly.
@@ -328,7 +328,7 @@ namespace Gui
 
             // A result is built, shown and possibly posted only when the run ended without cancel
             // or error.
-            if (!demoAppCanceled && !demoAppError)
+            if (!benchmarkCanceled && !benchmarkError)
             {
                 ResultXmlBuilder resultXmlBuilder = new ResultXmlBuilder();
                 resultXmlBuilder.AddBenchmarkRunResults(resultXml);
@@ -336,7 +336,7 @@ namespace Gui
                 // System information goes into the result only when ScanSystemInfo is on.
                 // Otherwise null is passed.
                 resultXmlBuilder.AddApplicationInfo(VersionLabel.Content.ToString(),
-                                                    appText,
+                                                    appDirectory,
                                                     featureManager.LoadKey(),
                                                     preset,
                                                     Gui.Properties.Settings.Default.ScanSystemInfo ? systemInfo : null,
@@ -387,9 +387,7 @@ namespace Gui
             {
                 doc.WriteTo(xw);
             }
-            var newXml = writer.ToString();
-
-            return newXml;
+            return writer.ToString();
         }
 
         /// <summary>
@@ -397,19 +395,19 @@ namespace Gui
         /// worker thread while the UI keeps pumping messages. A failure there is rethrown on the UI
         /// thread as a new Exception with the same message.
         /// </summary>
-        private void StartAppIfNeeded()
+        private void CollectSystemInfoIfNeeded()
         {
             if (Gui.Properties.Settings.Default.ScanSystemInfo)
             {
                 // Cleared before the thread starts, so a message left over from an earlier call is
                 // never rethrown.
-                dataDemoAppKey = null;
+                threadError = null;
                 dispatcherFrame.Continue = true;
-                Thread thread = new Thread(new ThreadStart(StartApplication));
+                Thread thread = new Thread(new ThreadStart(CollectSystemInfo));
                 thread.Start();
                 Dispatcher.PushFrame(dispatcherFrame);
-                if (dataDemoAppKey != null)
-                    throw new Exception(dataDemoAppKey);
+                if (threadError != null)
+                    throw new Exception(threadError);
             }
         }
 
@@ -417,7 +415,7 @@ namespace Gui
         /// Polls Collecting every 50 ms. Continue is set to false on both the normal and the
         /// exception path, so the nested frame always ends.
         /// </summary>
-        private void StartApplication()
+        private void CollectSystemInfo()
         {
             try
             {
@@ -429,24 +427,24 @@ namespace Gui
             }
             catch (Exception ex)
             {
-                dataDemoAppKey = ex.Message;
+                threadError = ex.Message;
             }
             dispatcherFrame.Continue = false;
         }
 
         /// <summary>
-        /// Same worker-thread and nested-frame pattern as StartAppIfNeeded. Callers must catch the
+        /// Same worker-thread and nested-frame pattern as CollectSystemInfoIfNeeded. Callers must catch the
         /// exception that carries the posting error.
         /// </summary>
         private void PostOnline()
         {
             dispatcherFrame.Continue = true;
-            dataDemoAppKey = null;
+            threadError = null;
             Thread thread = new Thread(new ThreadStart(DoPostOnline));
             thread.Start();
             Dispatcher.PushFrame(dispatcherFrame);
-            if (dataDemoAppKey != null)
-                throw new Exception(dataDemoAppKey);
+            if (threadError != null)
+                throw new Exception(threadError);
         }
 
         private void DoPostOnline()
@@ -457,7 +455,7 @@ namespace Gui
             }
             catch (Exception ex)
             {
-                dataDemoAppKey = ex.Message + StringTable.ReadTextAt12420Len68();
+                threadError = ex.Message + StringTable.ReadTextAt12420Len68();
             }
             dispatcherFrame.Continue = false;
         }
@@ -469,15 +467,15 @@ namespace Gui
         /// </summary>
         private string DoRunTest(string xml)
         {
-            demoAppCanceled = false;
-            demoAppError = false;
+            benchmarkCanceled = false;
+            benchmarkError = false;
             benchmarkMessage = null;
             System.Windows.WindowState state = this.WindowState;
             this.WindowState = System.Windows.WindowState.Minimized;
 
-            IBenchmarkRun demoApp = BenchmarkUtilityFactory.CreateBenchmarkRun();
-            demoApp.OnBenchmarkRunEvent += new BenchmarkRunEventHandler(BenchmarkRunEvent);
-            demoApp.SetBenchmarkXml(XElement.Parse(xml));
+            IBenchmarkRun benchmarkRun = BenchmarkUtilityFactory.CreateBenchmarkRun();
+            benchmarkRun.OnBenchmarkRunEvent += new BenchmarkRunEventHandler(BenchmarkRunEvent);
+            benchmarkRun.SetBenchmarkXml(XElement.Parse(xml));
 
             // Force default current directory for run time
             string currentDirectory = System.IO.Directory.GetCurrentDirectory();
@@ -486,7 +484,7 @@ namespace Gui
             {
                 // The benchmark runs with the install directory as the current directory. The work
                 // folder is restored afterwards, including when Run throws.
-                System.IO.Directory.SetCurrentDirectory(appText);
+                System.IO.Directory.SetCurrentDirectory(appDirectory);
 
                 // Start benchmark
                 do
@@ -495,10 +493,10 @@ namespace Gui
                     // Continue to false. The Loop setting repeats the run until a cancel or error
                     // is reported.
                     dispatcherFrame.Continue = true;
-                    demoApp.Run();
+                    benchmarkRun.Run();
                     Dispatcher.PushFrame(dispatcherFrame);
                 // Loop over until run time is finished
-                } while (Gui.Properties.Settings.Default.Loop && !demoAppCanceled && !demoAppError);
+                } while (Gui.Properties.Settings.Default.Loop && !benchmarkCanceled && !benchmarkError);
 
                 System.IO.Directory.SetCurrentDirectory(currentDirectory);
             }
@@ -515,17 +513,17 @@ namespace Gui
 
             // A cancel produces a dialog only when its message contains this specific text. Other
             // cancels return silently.
-            if (demoAppCanceled && benchmarkMessage != null && benchmarkMessage.Contains(StringTable.ReadTextAt988Len34()))
+            if (benchmarkCanceled && benchmarkMessage != null && benchmarkMessage.Contains(StringTable.ReadTextAt988Len34()))
             {
                 ShowError(StringTable.ReadTextAt988Len34(), benchmarkMessage);
             }
 
-            if (demoAppError)
+            if (benchmarkError)
                 ShowError(StringTable.ReadTextAt2972Len68(), benchmarkMessage);
 
             // The benchmark XML is returned even after a cancel or error. Callers decide from
-            // demoAppCanceled and demoAppError whether to use it.
-            return demoApp.GetBenchmarkXml().ToString();
+            // benchmarkCanceled and benchmarkError whether to use it.
+            return benchmarkRun.GetBenchmarkXml().ToString();
         }
 
         /// <summary>
@@ -542,7 +540,7 @@ namespace Gui
             if (available)
                 hasResult = true;
 
-            Online_Result();
+            ShowOfflineResultFields();
             SetOfflineResult();
             // Always switches to the Results tab.
             MainTabControl.SelectedIndex = MainTabControl.Items.IndexOf(ResultsTab);
@@ -616,7 +614,7 @@ namespace Gui
             switch(e.m_Type)
             {
                 case BenchmarkRunEventArgs.Type.Cancel:
-                    demoAppCanceled = true;
+                    benchmarkCanceled = true;
 
                     // Only the first message of a run is kept, because DoRunTest resets
                     // benchmarkMessage to null before each run.
@@ -624,7 +622,7 @@ namespace Gui
                         benchmarkMessage = e.m_Message;
                     break;
                 case BenchmarkRunEventArgs.Type.Error:            
-                    demoAppError = true;
+                    benchmarkError = true;
 
                     if(benchmarkMessage == null)
                         benchmarkMessage = TranslateXmlChars(e.m_Message);
@@ -822,7 +820,7 @@ namespace Gui
             ShowWaitControl(true);
             try
             {
-                StartAppIfNeeded();
+                CollectSystemInfoIfNeeded();
                 string xml = CreateTestXml(LaunchType.ImageQuality, PresetType.Custom);
                 DoRunTest(xml);
             }
@@ -1351,7 +1349,7 @@ namespace Gui
             settings.IsGameTest6Checked = true;
         }
 
-        private void Online_Result()
+        private void ShowOfflineResultFields()
         {
             // Filled only while OfflineLeftBorder is enabled, which edition 0 turns off.
             if (OfflineLeftBorder.IsEnabled)
@@ -1423,13 +1421,13 @@ namespace Gui
             ApplyLocale(newLocale);
         }
 
-        private void ScaleScreen(System.Windows.FrameworkElement parent)
+        private void StoreFontSizes(System.Windows.FrameworkElement parent)
         {
             // Children are visited first, then this element's own labels. A label may be recorded
             // more than once, but always with its current size.
-            foreach (System.Windows.FrameworkElement children in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
+            foreach (System.Windows.FrameworkElement child in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
             {
-                ScaleScreen(children);
+                StoreFontSizes(child);
             }
 
             foreach (System.Windows.Controls.Label label in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.Controls.Label>())
@@ -1440,9 +1438,9 @@ namespace Gui
 
         private void DownscaleScreen(System.Windows.FrameworkElement parent)
         {
-            foreach (System.Windows.FrameworkElement children in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
+            foreach (System.Windows.FrameworkElement child in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
             {
-                DownscaleScreen(children);
+                DownscaleScreen(child);
             }
 
             foreach (System.Windows.Controls.Label label in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.Controls.Label>())
@@ -1458,9 +1456,9 @@ namespace Gui
 
         private void UpscaleScreen(System.Windows.FrameworkElement parent, double fixedFontSize)
         {
-            foreach (System.Windows.FrameworkElement children in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
+            foreach (System.Windows.FrameworkElement child in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.FrameworkElement>())
             {
-                UpscaleScreen(children, fixedFontSize);
+                UpscaleScreen(child, fixedFontSize);
             }
 
             foreach (System.Windows.Controls.Label label in LogicalTreeHelper.GetChildren(parent).OfType<System.Windows.Controls.Label>())
@@ -1482,11 +1480,11 @@ namespace Gui
             CultureInfo locale = LocaleSetting.GetInstance().GetCurrentLocale();
             string currentLocaleTag = MENU_LANGUAGE_PREFIX + locale.LCID;
 
-            foreach (var check in LanguageComboBox.Items)
+            foreach (var item in LanguageComboBox.Items)
             {
-                if (((ComboBoxItem)check).Name == currentLocaleTag)
+                if (((ComboBoxItem)item).Name == currentLocaleTag)
                 {
-                    LanguageComboBox.SelectedItem = check;
+                    LanguageComboBox.SelectedItem = item;
                     return;
                 }
             }
@@ -1514,7 +1512,7 @@ namespace Gui
                 if (resultManager.HasResult)
                 {
                     resultManager.Reparse();
-                    Online_Result();
+                    ShowOfflineResultFields();
                 }
             }
             else

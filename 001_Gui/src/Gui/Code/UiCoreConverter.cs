@@ -17,8 +17,7 @@ namespace Gui.Code
 
             // Invariant culture keeps parsing independent of the user's locale, so "1.5" reads as
             // one and a half even where a comma is the decimal separator.
-            CultureInfo enUs = CultureInfo.InvariantCulture;
-            NumberFormatInfo numberFormat = enUs.NumberFormat;
+            NumberFormatInfo numberFormat = CultureInfo.InvariantCulture.NumberFormat;
             // Integer style accepts surrounding white space and a leading sign, so a negative
             // frame number parses.
             const NumberStyles intStyles = NumberStyles.Integer;
@@ -257,13 +256,13 @@ namespace Gui.Code
 
         private int Exp2(int power)
         {
-            int num = 1;
+            int result = 1;
 
             while (--power >= 0)
             {
-                num <<= 1;
+                result <<= 1;
             }
-            return num;
+            return result;
         }
 
         /// <summary>
@@ -272,8 +271,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateMsaaSampleCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 1;
                 case 2: return 2;
@@ -288,8 +286,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateMaxAFAnisotropy(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 2;
                 case 2: return 4;
@@ -301,8 +298,7 @@ namespace Gui.Code
 
         public int EvaluateTextureSize(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 2;
                 case 2: return 2;
@@ -316,8 +312,7 @@ namespace Gui.Code
         /// </summary>
         public float EvaluateGlobalTessellationFactor(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 0.6f;
                 case 2: return 0.7f;
@@ -338,8 +333,7 @@ namespace Gui.Code
         /// </summary>
         public float EvaluateMaxTessellationFactor(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 6.0f;
                 case 2: return 7.0f;
@@ -360,8 +354,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateMaxShadowMapSize(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 1024;
                 case 2: return 2048;
@@ -376,8 +369,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateShadowCascadeCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 0;
                 case 2: return 1;
@@ -392,8 +384,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateSurfaceShadowSampleCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 1;
                 case 2: return 2;
@@ -410,8 +401,7 @@ namespace Gui.Code
         /// </summary>
         public float EvaluateVolumetricSampleCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 0.75f;
                 case 2: return 0.8f;
@@ -429,8 +419,7 @@ namespace Gui.Code
 
         public int EvaluateAmbientOcclusionDirectionCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 4;
                 case 2: return 5;
@@ -441,8 +430,7 @@ namespace Gui.Code
 
         public int EvaluateAmbientOcclusionStepCount(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 3;
                 case 2: return 4;
@@ -456,8 +444,7 @@ namespace Gui.Code
         /// </summary>
         public int EvaluateDepthOfFieldQuality(int setting)
         {
-            int groupsetting = setting;
-            switch (groupsetting)
+            switch (setting)
             {
                 case 1: return 0;
                 case 2: return 1;
@@ -472,10 +459,8 @@ namespace Gui.Code
         /// </summary>
         public float EvaluateColorSaturation(int setting)
         {
-            // Converting to float first makes the division fractional; integer division would turn
-            // 15 into 1.
-            float groupsetting = (float) setting;
-            return groupsetting / 10f;
+            // The float divisor makes the division fractional; integer division would turn 15 into 1.
+            return setting / 10f;
         }
     }
 }

@@ -166,10 +166,10 @@ namespace UiCore.Code
 
             if (selection.GameTest6)
             {
-                XmlElement gt5Element = AppendTest(testsElement, Id.GameTest6, extremeStr);
-                WriteSetting(gt5Element, Id.ConfigPath, Resources.BenchmarkXmlBuilder_CreateTestElements_config_gt2_extreme_xml, false);
+                XmlElement gt6Element = AppendTest(testsElement, Id.GameTest6, extremeStr);
+                WriteSetting(gt6Element, Id.ConfigPath, Resources.BenchmarkXmlBuilder_CreateTestElements_config_gt2_extreme_xml, false);
                 int windowMessageId = (int)WindowMessageTestIndex.dt1_gt6;
-                WriteSetting(gt5Element, Id.WindowMessageId, windowMessageId);
+                WriteSetting(gt6Element, Id.WindowMessageId, windowMessageId);
             }
 
             return testsElement;

@@ -76,7 +76,7 @@ namespace UiCore.Code
             Xml.Save(outputFile);
             // The random part of the name keeps earlier views from being overwritten before the
             // file is opened with its associated application.
-            startProcess(outputFile);
+            StartProcess(outputFile);
         }
 
         public void Save()
@@ -91,7 +91,7 @@ namespace UiCore.Code
         {
             var dialog = new OpenFileDialog { Title = StringTable.ReadTextAt14616Len40(), Filter = StringTable.ReadTextAt16456Len46() };
             if (dialog.ShowDialog() == true)
-                startProcess(dialog.FileName);
+                StartProcess(dialog.FileName);
         }
 
         public void CombineSaved() 
@@ -159,7 +159,7 @@ namespace UiCore.Code
             resultDocument.AppendChild(subResult);
         }
 
-        private void startProcess(String filename)
+        private void StartProcess(String filename)
         {
             var process = new System.Diagnostics.Process();
             // Shell execution opens the file with the application registered for its type.

@@ -185,25 +185,25 @@ namespace UiCore.Code
         /// </summary>
         public void AddApplicationInfo(String applicationVersion, String binaryPath, String productKey, Preset preset, ISystemInfo systemInfo, String locale, String ui)
         {
-            var p = BenchmarkUtilityFactory.CreateApplicationInfoBuilder();
-            System.IO.StringWriter str = new System.IO.StringWriter();
-            m_xmlDocument.WriteTo(new XmlTextWriter(str));
-            p.SetBenchmarkXml(XElement.Parse(str.ToString()));
-            p.AddInfo(ApplicationInfoName.ApplicationName, StringTable.ReadTextAt1522Len18());
-            p.AddInfo(ApplicationInfoName.ApplicationVersion, applicationVersion);
-            p.AddInfo(ApplicationInfoName.UpgradeKey, productKey);
-            p.AddSystemInfo(systemInfo);
-            p.AddTimeInfo(ApplicationInfoName.BenchmarkFinishTime, DateTime.Now);
-            p.AddFile(StringTable.ReadTextAt14314Len24(), binaryPath);
-            p.AddFile(StringTable.ReadTextAt16426Len30(), binaryPath);
-            p.AddFile(StringTable.ReadTextAt13250Len42(), binaryPath);
-            p.AddFile(StringTable.ReadTextAt12306Len26(), binaryPath);
-            p.AddFile(StringTable.ReadTextAt11792Len42(), binaryPath);
-            p.AddFile(StringTable.ReadTextAt11032Len42(), binaryPath);
-            p.AddInfo(StringTable.ReadTextAt6794Len12(), preset.TextValue());
-            p.AddInfo(StringTable.ReadTextAt7360Len12(), locale);
-            p.AddInfo(StringTable.ReadTextAt7180Len4(), ui);
-            m_xmlDocument.LoadXml(p.GetBenchmarkXml().ToString());
+            var infoBuilder = BenchmarkUtilityFactory.CreateApplicationInfoBuilder();
+            System.IO.StringWriter writer = new System.IO.StringWriter();
+            m_xmlDocument.WriteTo(new XmlTextWriter(writer));
+            infoBuilder.SetBenchmarkXml(XElement.Parse(writer.ToString()));
+            infoBuilder.AddInfo(ApplicationInfoName.ApplicationName, StringTable.ReadTextAt1522Len18());
+            infoBuilder.AddInfo(ApplicationInfoName.ApplicationVersion, applicationVersion);
+            infoBuilder.AddInfo(ApplicationInfoName.UpgradeKey, productKey);
+            infoBuilder.AddSystemInfo(systemInfo);
+            infoBuilder.AddTimeInfo(ApplicationInfoName.BenchmarkFinishTime, DateTime.Now);
+            infoBuilder.AddFile(StringTable.ReadTextAt14314Len24(), binaryPath);
+            infoBuilder.AddFile(StringTable.ReadTextAt16426Len30(), binaryPath);
+            infoBuilder.AddFile(StringTable.ReadTextAt13250Len42(), binaryPath);
+            infoBuilder.AddFile(StringTable.ReadTextAt12306Len26(), binaryPath);
+            infoBuilder.AddFile(StringTable.ReadTextAt11792Len42(), binaryPath);
+            infoBuilder.AddFile(StringTable.ReadTextAt11032Len42(), binaryPath);
+            infoBuilder.AddInfo(StringTable.ReadTextAt6794Len12(), preset.TextValue());
+            infoBuilder.AddInfo(StringTable.ReadTextAt7360Len12(), locale);
+            infoBuilder.AddInfo(StringTable.ReadTextAt7180Len4(), ui);
+            m_xmlDocument.LoadXml(infoBuilder.GetBenchmarkXml().ToString());
         }
 
         public String ResultXmlAsString()
@@ -211,9 +211,7 @@ namespace UiCore.Code
             System.IO.StringWriter sw = new System.IO.StringWriter();
             m_xmlDocument.Save(sw);
             // A U+FEFF byte order mark is put in front of the saved text.
-            String toReturn = ('\uFEFF').ToString() + sw.ToString();
-
-            return toReturn;
+            return '\uFEFF' + sw.ToString();
         }
 
         public void Save(String filename)

@@ -48,7 +48,6 @@ namespace UiCore.Code
             LoopCount = 1;
             ColorSaturation = 1.0f;
             EnableWindowMode = true;
-            ColorSaturation = 1.0f;
 
             DebugD3D = false;
             UseOnlyImmediateContext = false;
