@@ -12,7 +12,7 @@ namespace App.Conversion
 	{
 		public void AddArchiveFile(string archiveName)
 		{
-			m_archives = new PakArchive(archiveName);
+			m_archive = new PakArchive(archiveName);
 		}
 
 		/// <summary>
@@ -21,12 +21,12 @@ namespace App.Conversion
 		/// </summary>
 		public byte[] ReadFileBytes(string fileName)
 		{
-			var infos = m_archives.EnumFileInfos();
+			var infos = m_archive.EnumFileInfos();
 			foreach (ArchiveFileInfo fi in infos)
 			{
 				if (string.Equals(fileName, fi.m_Filename, StringComparison.InvariantCultureIgnoreCase))
 				{
-					return m_archives.ReadFileBytes(fi);
+					return m_archive.ReadFileBytes(fi);
 				}
 			}
 			throw new Exception(Resources.MelvinexArchive_ReadFileBytes_FileNotFound);
@@ -34,12 +34,12 @@ namespace App.Conversion
 
 		public string Extract(string fileName, string destinationPath)
 		{
-			var infos = m_archives.EnumFileInfos();
+			var infos = m_archive.EnumFileInfos();
 			foreach (ArchiveFileInfo fi in infos)
 			{
 				if (string.Equals(fileName, fi.m_Filename, StringComparison.InvariantCultureIgnoreCase))
 				{
-					string extractedPath = m_archives.ExtractFile(fi, destinationPath);
+					string extractedPath = m_archive.ExtractFile(fi, destinationPath);
 					m_extractedFiles.Add(extractedPath);
 					return extractedPath;
 				}
@@ -49,10 +49,10 @@ namespace App.Conversion
 
 		public void ExtractAll(string destinationPath)
 		{
-			var infos = m_archives.EnumFileInfos();
+			var infos = m_archive.EnumFileInfos();
 			foreach (ArchiveFileInfo fi in infos)
 			{
-				string extractedPath = m_archives.ExtractFile(fi, destinationPath);
+				string extractedPath = m_archive.ExtractFile(fi, destinationPath);
 				m_extractedFiles.Add(extractedPath);
 			}
 		}
@@ -94,7 +94,7 @@ namespace App.Conversion
 			}
 		}
 
-		private PakArchive m_archives;
+		private PakArchive m_archive;
 		private List<string> m_extractedFiles = new List<string>();
 	}
 }

@@ -125,7 +125,7 @@ namespace App.Conversion
 		private FileStream m_fileStream;
 		private uint m_fileCount;
 		private List<ArchiveFileInfo> m_fileInfos;
-		private byte m_magic = 0xDA;
+		private byte m_nameXorKey = 0xDA;
 
 		private uint ReadUInt32()
 		{
@@ -140,7 +140,7 @@ namespace App.Conversion
 		}
 
 		/// <summary>
-		/// A name is stored as its byte length and its UTF-8 bytes, each XORed with m_magic.
+		/// A name is stored as its byte length and its UTF-8 bytes, each XORed with m_nameXorKey.
 		/// </summary>
 		private string ReadString()
 		{
@@ -149,7 +149,7 @@ namespace App.Conversion
 			CheckedRead(data, (int)length);
 			for (int i = 0; i < data.Length; ++i)
 			{
-				data[i] ^= m_magic;
+				data[i] ^= m_nameXorKey;
 			}
 			return System.Text.Encoding.UTF8.GetString(data);
 		}

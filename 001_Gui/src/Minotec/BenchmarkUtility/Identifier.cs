@@ -6,14 +6,14 @@ using System.IO.IsolatedStorage;
 namespace Minotec.BenchmarkUtility
 {
 	/// <summary>
-	/// Keeps one identifier file, fn, in per-user, per-assembly isolated storage. InstallId and Key
-	/// read and write that same file.
+	/// Keeps one identifier file, m_keyFileName, in per-user, per-assembly isolated storage.
+	/// InstallId and Key read and write that same file.
 	/// </summary>
 	public class Identifier
 	{
 		private const string KeyFileName = "key.dat";
 
-		static string fn = Resources.Identifier_KeyFileName;
+		static string m_keyFileName = Resources.Identifier_KeyFileName;
 
 		/// <summary>
 		/// The first read creates the file with a new GUID. Later reads return up to 128 bytes of
@@ -26,11 +26,11 @@ namespace Minotec.BenchmarkUtility
 			{
                 string key = "";
                 IsolatedStorageFile isolatedStore = IsolatedStorageFile.GetUserStoreForAssembly();
-                string[] files = isolatedStore.GetFileNames(fn);
+                string[] files = isolatedStore.GetFileNames(m_keyFileName);
                 bool fileExists = false;
                 foreach (string file in files)
                 {
-                    if (file == fn)
+                    if (file == m_keyFileName)
                     {
                         fileExists = true;
                         break;
@@ -39,7 +39,7 @@ namespace Minotec.BenchmarkUtility
 
                 if (fileExists)
                 {
-                    IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.Open, isolatedStore);
+                    IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(m_keyFileName, FileMode.Open, isolatedStore);
                     Byte[] data = new Byte[128];
                     int length = isoStream.Read(data, 0, data.Length);
                     isoStream.Close();
@@ -51,7 +51,7 @@ namespace Minotec.BenchmarkUtility
                     key = guid.ToString();
                     // CreateNew throws if the file appears between the check and the create, for
                     // example when two first reads run at the same time.
-                    IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.CreateNew, isolatedStore);
+                    IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(m_keyFileName, FileMode.CreateNew, isolatedStore);
                     Byte[] data = Encoding.ASCII.GetBytes(key);
                     isoStream.Write(data, 0, data.Length);
                     isoStream.Close();
@@ -72,7 +72,7 @@ namespace Minotec.BenchmarkUtility
 				try
 				{
 					using (IsolatedStorageFile isolatedStore = IsolatedStorageFile.GetUserStoreForAssembly())
-					using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.Open, isolatedStore))
+					using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(m_keyFileName, FileMode.Open, isolatedStore))
 					{
 						Byte[] data = new Byte[128];
 						int length = isoStream.Read(data, 0, data.Length);
@@ -88,7 +88,7 @@ namespace Minotec.BenchmarkUtility
 			set
 			{
 				IsolatedStorageFile isolatedStore = IsolatedStorageFile.GetUserStoreForAssembly();
-				IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(fn, FileMode.OpenOrCreate, isolatedStore);
+				IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(m_keyFileName, FileMode.OpenOrCreate, isolatedStore);
 				// Truncates first, so a shorter value leaves no tail of the previous one.
 				isoStream.SetLength(0);
 
