@@ -41,8 +41,7 @@ namespace App.Conversion
             using(Stream requestStream = request.GetRequestStream())
             {
                 requestStream.Write(formData, 0, formData.Length);
-                requestStream.Close();
-            } //End Using
+            }
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace App.Conversion
                                         foreach (XElement result in workloadResults)
                                         {
                                             // Index
-                                            string ind = "";
+                                            string repeatIndex = "";
                                             // Without RepeatIndices the index stays empty, so
                                             // repeats share a base name and are told apart only by
                                             // the counter suffixes below.
@@ -178,15 +178,15 @@ namespace App.Conversion
                                                 // Precondition: with RepeatIndices set, every result
                                                 // node must carry this attribute, or .Value is read
                                                 // on null and throws.
-                                                ind = result.Attribute(StringTable.ReadTextAt3096Len12()).Value;
+                                                repeatIndex = result.Attribute(StringTable.ReadTextAt3096Len12()).Value;
                                             }
 
                                             // Store results without explicit workload name when it equals the set name.
                                             string preName = setName == workloadName
                                                 ?
-                                                FixName(setName + StringTable.њ() + ind)
+                                                FixName(setName + StringTable.њ() + repeatIndex)
                                                 :
-                                                FixName(setName + StringTable.њ() + workloadName + StringTable.њ() + ind);
+                                                FixName(setName + StringTable.њ() + workloadName + StringTable.њ() + repeatIndex);
 
                                             // Value.
                                             XElement valueNode = result.Element(StringTable.δ());
@@ -219,15 +219,15 @@ namespace App.Conversion
                                                 }
 
                                                 // Export.
-                                                string unqName = FixName(preName + StringTable.њ() + unit + '_' + name);
+                                                string uniqueName = FixName(preName + StringTable.њ() + unit + '_' + name);
                                                 // The first clash gets "_1", the next "_2", and so
                                                 // on: X, X_1, X_2. The check runs against the
                                                 // already fixed name.
                                                 int n = 0;
-                                                while (export.ContainsKey(unqName))
+                                                while (export.ContainsKey(uniqueName))
                                                 {
                                                     ++n;
-                                                    unqName = FixName(preName + StringTable.њ() + unit + '_' + name + '_' + n);
+                                                    uniqueName = FixName(preName + StringTable.њ() + unit + '_' + name + '_' + n);
                                                 }
 
                                                 // Only export primary results if wanted.
@@ -235,7 +235,7 @@ namespace App.Conversion
                                                 {
                                                     // The key is unique at this point, so the indexer
                                                     // never overwrites an earlier entry.
-                                                    export[unqName] = valueStr;
+                                                    export[uniqueName] = valueStr;
                                                 }
                                             }
 
@@ -244,23 +244,23 @@ namespace App.Conversion
                                                 && result.Element(StringTable.κ()) != null
                                                 && result.Element(StringTable.κ()).Elements(StringTable.α()) != null)
                                             {
-                                                IEnumerable<XElement> anciResults = result.Element(StringTable.κ()).Elements(StringTable.α());
-                                                foreach (XElement anciResult in anciResults)
+                                                IEnumerable<XElement> secondaryResults = result.Element(StringTable.κ()).Elements(StringTable.α());
+                                                foreach (XElement secondaryResult in secondaryResults)
                                                 {
-                                                    string name = anciResult.Attribute(StringTable.γ()) != null ? anciResult.Attribute(StringTable.γ()).Value : "";
-                                                    string unit = anciResult.Attribute(StringTable.β()) != null ? anciResult.Attribute(StringTable.β()).Value : "";
+                                                    string name = secondaryResult.Attribute(StringTable.γ()) != null ? secondaryResult.Attribute(StringTable.γ()).Value : "";
+                                                    string unit = secondaryResult.Attribute(StringTable.β()) != null ? secondaryResult.Attribute(StringTable.β()).Value : "";
                                                     // The do-while starts at 1, so ancillary names
                                                     // always carry an index, and it takes the first one
                                                     // free. Two ancillaries with the same unit and name
                                                     // get 1 and 2.
                                                     int i = 0;
-                                                    string unqName;
+                                                    string uniqueName;
                                                     do
                                                     {
                                                         ++i;
-                                                        unqName = FixName(preName + StringTable.Ґ() + i + StringTable.њ() + unit + '_' + name);
-                                                    } while (export.ContainsKey(unqName));
-                                                    export[unqName] = anciResult.Value;
+                                                        uniqueName = FixName(preName + StringTable.Ґ() + i + StringTable.њ() + unit + '_' + name);
+                                                    } while (export.ContainsKey(uniqueName));
+                                                    export[uniqueName] = secondaryResult.Value;
                                                 }
                                             }
 
@@ -278,13 +278,13 @@ namespace App.Conversion
                                                     // results, with its own prefix and attribute names,
                                                     // so logs and ancillaries never share a counter.
                                                     int i = 0;
-                                                    string unqName;
+                                                    string uniqueName;
                                                     do
                                                     {
                                                         ++i;
-                                                        unqName = FixName(preName + StringTable.ґ() + i + StringTable.њ() + unit + '_' + name);
-                                                    } while (export.ContainsKey(unqName));
-                                                    export[unqName] = logResult.Value;
+                                                        uniqueName = FixName(preName + StringTable.ґ() + i + StringTable.њ() + unit + '_' + name);
+                                                    } while (export.ContainsKey(uniqueName));
+                                                    export[uniqueName] = logResult.Value;
                                                 }
                                             }
                                         }
